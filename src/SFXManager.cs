@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Audio;
+
+public enum SFX {
+    METEOR_DESTRUCTION, METEOR_MIDAIR_DESTRUCTION,
+    HORDE_NORMAL_DEATH, HORDE_COMEBACK_DEATH, HORDE_FIRE_DEATH, HORDE_DUST_DEATH,
+    HORDE_WAVE_SOULS_DEATH, HORDE_SUPERDEMON_DEATH, HORDE_DEFENSE, HORDE_HEAVEN_SENT,
+    SELECT_BUTTON, ERROR_BUTTON, UPGRADE_PURCHASE, UPGRADE_RESET, UPGRADE_CAP, HERO_THOUGHT,
+    HERO_SPECIAL_ATTACK, ENTER_PORTAL, ENTER_GONG, UPGRADES_UPDATED, NIGHT_PROGRESSION,
+    GAIN_SOULS_OPENING, GAIN_SOULS_FAIL, SHOP_BUY, UPGRADE_FINISH
+};
+
+public class SFXManager : MonoBehaviour
+{
+	public static SFXManager Get()
+	{
+		return FindObjectOfType<SFXManager>();
+	}
+
+    public List<SFXPlayData> sfxToPlayThisFrame;
+	public AudioMixer mixer;
+
+    private void Awake()
+    {
+        this.sfxToPlayThisFrame = new List<SFXPlayData>();
+    }
+
+    private void Update()
+	{
+        List<AudioSource> list = new List<AudioSource>();
+        list.AddRange(base.GetComponentsInChildren<AudioSource>());
+		List<SFXPlayData> list2 = new List<SFXPlayData>();
+        // Requests are copied and the queue cleared first, so anything queued while this frame's
+        // sources start waits for the next frame.
+        list2.AddRange(this.sfxToPlayThisFrame);
+		this.sfxToPlayThisFrame.Clear();
+		AudioSource[] components = base.GetComponents<AudioSource>();
+		foreach (AudioSource audioSource in components)
+		{
+			// Sources on this object are removed, so only sources on child objects are checked
+			// below.
+			list.Remove(audioSource);
+		}
+		while (list.Count > 0)
+		{
+            AudioSource audioSource2 = list[0];
+            list.RemoveAt(0);
+            if (audioSource2.isPlaying)
+			{
+				// Each child clip name must exactly match an SFX member name, or Enum.Parse
+				// throws.
+				if (list2.Find(match: (sfxPlayData) => sfxPlayData.sfx == (SFX)Enum.Parse(typeof(SFX), audioSource2.clip.name) && sfxPlayData.cannotDuplicate) == null)
+				{
+					// For a still-playing child effect, one non-duplicating request is added
+					// unless such a request is already queued.
+					list2.Add(new SFXPlayData
+					{
+						cannotDuplicate = true,
+						sfx = (SFX)Enum.Parse(typeof(SFX), audioSource2.clip.name)
+					});
+				}
+			} else
+            {
+                UnityEngine.Object.Destroy(audioSource2);
+            }
+		}
+		foreach (SFXPlayData sfxPlayData2 in list2)
+		{
+			AudioSource audioSource3 = base.gameObject.AddComponent<AudioSource>();
+			// SFXClip components must be in the same order as the SFX enum, one per value.
+			SFXClip component = base.GetComponents<SFXClip>()[(int)sfxPlayData2.sfx];
+			audioSource3.clip = component.SFXClipFile;
+            // The mixer needs a group at "Master/SFX"; with no match, index 0 throws.
+            audioSource3.outputAudioMixerGroup = mixer.FindMatchingGroups("Master/SFX")[0];
+            audioSource3.Play();
+		}
+	}
+
+	public void QueueSFX(SFX sfx, bool cannotDuplicate)
+	{
+		this.sfxToPlayThisFrame.Add(item: new SFXPlayData
+		{
+			cannotDuplicate = cannotDuplicate,
+			sfx = sfx
+		});
+	}
+}
