@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using EasingCore;
 
 /// <summary>
 /// Horizontal album picker; reports the snapped or jumped-to album index through onSelected.

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Text;
-using Michsky.UI.ModernUIPack;
 using UnityEngine.Purchasing;
 
 public class Button_Manager : MonoBehaviour, IInit {

@@ -625,6 +625,7 @@ public class Panel_Script : MonoBehaviour
             UpgradeBlock();
             SetStats();
             BlockScore(m_BlockNum);
+            SetScore();
             SetAnimation(BLOCK_ANIMATION.COMBINE);
             ObjectPooler.Get(OBJECTPOOL.CHARACTER).Despawn(WillDetelePanel.gameObject);
             CheckDeleteMusic();
@@ -650,6 +651,7 @@ public class Panel_Script : MonoBehaviour
             UpgradeBlock();
             SetStats();
             BlockScore(m_BlockNum);
+            SetScore();
             SetAnimation(BLOCK_ANIMATION.COMBINE);
             ObjectPooler.Get(OBJECTPOOL.CHARACTER).Despawn(WillDetelePanel.gameObject);
             CheckDeleteMusic();

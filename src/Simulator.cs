@@ -620,9 +620,9 @@ HighNumber: {10}
                     var vectorData = FindFarthestPosition(cell, vector);
                     SimCell nextCellData = getCellContent(vectorData.next);
                     // A merge needs equal values, both Normal, no leaves on either, no vine on the
-                    // mover, and a target that has not merged this swipe or been marked for
-                    // removal.
-                    if (nextCellData != null && nextCellData.uid == tile.uid && tile.attrType3 == CellType3.None && tile.attrType2 == CellType2.None && tile.blockType == BlockType.Normal && nextCellData.attrType3 == CellType3.None && nextCellData.blockType == BlockType.Normal && !nextCellData.isMerged && !nextCellData.willbedestroy)
+                    // mover, no wall between them, and a target that has not merged this swipe or
+                    // been marked for removal.
+                    if (nextCellData != null && nextCellData.uid == tile.uid && tile.attrType3 == CellType3.None && tile.attrType2 == CellType2.None && tile.blockType == BlockType.Normal && nextCellData.attrType3 == CellType3.None && nextCellData.blockType == BlockType.Normal && !nextCellData.isMerged && !nextCellData.willbedestroy && !CheckBricks(vectorData.farthest.x, vectorData.farthest.y, vector))
                     {
                         merged = true;
                         this.mergeProcess(tile, nextCellData);
@@ -808,8 +808,8 @@ HighNumber: {10}
     }
 
     /// <summary>
-    /// Rebuilds the spawn randomizer only when the highest Normal value changes, so the table
-    /// follows the player's progress.
+    /// Rebuilds the spawn randomizer when the highest Normal value changes, so the table follows
+    /// the player's progress, or when there is none (a copy, whose randomizer is not serialized).
     /// </summary>
     public void GetHighNumber()
     {
@@ -820,7 +820,7 @@ HighNumber: {10}
                 tempHighNumber = cell.uid;
         }
 
-        if (this.highNumber != tempHighNumber)
+        if (this.highNumber != tempHighNumber || this.creationTableRandomizer == null)
         {
             this.highNumber = tempHighNumber;
             this.creationTableRandomizer = UpdateCreationTable(this.creationTableID, this.highNumber);
@@ -1280,10 +1280,10 @@ HighNumber: {10}
         // match the enum.
         IntVector[] vector = new IntVector[] {
         new IntVector(0,0),
-        new IntVector(-1,0),
-        new IntVector(1,0),
+        new IntVector(0,-1),
         new IntVector(0,1),
-        new IntVector(0,-1)
+        new IntVector(-1,0),
+        new IntVector(1,0)
     };
 
         return vector[(int)direction];

@@ -1,0 +1,301 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    // The typed commands: swipe, tap, click, wait, show, quit, simulate.
+    public static class Commands
+    {
+        const float SwipeSeconds = 1f;
+        const float TapSeconds = 0.5f;
+        const float SwipeDistance = 200f;
+
+        // Runs one line; returns the screen after it, "" for quit (and for blank lines).
+        public static string Run(string line)
+        {
+            string[] words = (line ?? string.Empty).Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+            {
+                return string.Empty;
+            }
+
+            string note;
+            try
+            {
+                note = Do(words);
+            }
+            catch (Exception e)
+            {
+                Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+                note = "error: " + inner.GetType().Name + ": " + inner.Message;
+            }
+
+            if (note == null)
+            {
+                return string.Empty;
+            }
+
+            string screen = words[0] == "simulate" ? string.Empty : ScreenPrinter.Print();
+            return note.Length == 0 ? screen : note + "\n" + screen;
+        }
+
+        // Returns a note to print before the screen ("" none), or null for quit.
+        static string Do(string[] w)
+        {
+            switch (w[0])
+            {
+                case "quit":
+                    return null;
+                case "show":
+                    return string.Empty;
+                case "wait":
+                    Engine.RunSeconds(float.Parse(w[1], CultureInfo.InvariantCulture));
+                    return string.Empty;
+                case "swipe":
+                    return Swipe(w[1]);
+                case "tap":
+                    return Tap(w[1], w.Skip(2).ToArray());
+                case "click":
+                    return Click(string.Join(" ", w.Skip(1)));
+                case "simulate":
+                    return Simulate(string.Join(" ", w.Skip(1)));
+                default:
+                    return "unknown command: " + w[0] + " (swipe, tap, click, wait, show, quit, simulate)";
+            }
+        }
+
+        // A drag on the board's input: begin at the screen centre, end 200 px away.
+        static string Swipe(string dir)
+        {
+            Vector2 delta;
+            switch (dir)
+            {
+                case "up": delta = new Vector2(0, SwipeDistance); break;
+                case "down": delta = new Vector2(0, -SwipeDistance); break;
+                case "left": delta = new Vector2(-SwipeDistance, 0); break;
+                case "right": delta = new Vector2(SwipeDistance, 0); break;
+                default: return "swipe up|down|left|right";
+            }
+
+            Touch_Manager touch = UnityEngine.Object.FindObjectOfType<Touch_Manager>();
+            if (touch == null)
+            {
+                return "no board input (Touch_Manager) in this scene";
+            }
+
+            int builds = World.MainBuilds;
+            Vector2 start = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            data.pressPosition = start;
+            data.position = start;
+            foreach (IBeginDragHandler h in touch.GetComponents<IBeginDragHandler>())
+            {
+                h.OnBeginDrag(data);
+            }
+            Engine.RunFrames(2);
+            data.position = start + delta;
+            foreach (IEndDragHandler h in touch.GetComponents<IEndDragHandler>())
+            {
+                h.OnEndDrag(data);
+            }
+            Settle(builds, SwipeSeconds);
+            return string.Empty;
+        }
+
+        // What a button's persistent listener does: the public handler on the scene's component.
+        static string Tap(string target, string[] args)
+        {
+            int dot = target.LastIndexOf('.');
+            if (dot <= 0)
+            {
+                return "tap Type.Method [args]";
+            }
+
+            string typeName = target.Substring(0, dot);
+            string methodName = target.Substring(dot + 1);
+            Type type = FindType(typeName);
+            if (type == null)
+            {
+                return "no type " + typeName;
+            }
+
+            MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+                .Where(m => m.Name == methodName && m.GetParameters().Length >= args.Length
+                    && m.GetParameters().Skip(args.Length).All(p => p.IsOptional))
+                .OrderBy(m => m.GetParameters().Length == args.Length ? 0 : 1)
+                .FirstOrDefault();
+            if (method == null)
+            {
+                return "no public method " + target + " taking " + args.Length + " argument(s)";
+            }
+
+            object instance = null;
+            if (!method.IsStatic)
+            {
+                instance = FindComponent(type);
+                if (instance == null)
+                {
+                    return "no " + typeName + " in the scene";
+                }
+            }
+
+            ParameterInfo[] ps = method.GetParameters();
+            object[] values = new object[ps.Length];
+            for (int i = 0; i < ps.Length; i++)
+            {
+                values[i] = i < args.Length ? Parse(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
+            }
+
+            int builds = World.MainBuilds;
+            method.Invoke(instance, values);
+            Settle(builds, TapSeconds);
+            return string.Empty;
+        }
+
+        // A pointer click on the named active object.
+        static string Click(string name)
+        {
+            GameObject go = FindObject(name, false);
+            if (go == null)
+            {
+                return "no active object named " + name;
+            }
+
+            int builds = World.MainBuilds;
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            data.position = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+            data.pressPosition = data.position;
+            // Button and EventTrigger take the click as IPointerClickHandler, as other handlers do.
+            IPointerClickHandler[] handlers = go.GetComponents<IPointerClickHandler>();
+            foreach (IPointerClickHandler h in handlers)
+            {
+                h.OnPointerClick(data);
+            }
+            int handled = handlers.Length;
+
+            Settle(builds, TapSeconds);
+            return handled == 0 ? "nothing on " + name + " takes a click" : string.Empty;
+        }
+
+        // Runs the Simulator's AI on a stage file until it is over or cleared; prints the grids
+        // its own printGrid gives its result logger.
+        static string Simulate(string file)
+        {
+            string path = ResolveStage(file);
+            if (path == null)
+            {
+                return "no stage file " + file;
+            }
+
+            Simulator sim = new Simulator();
+            sim.resultLogger = new AIResultLogger();
+            sim.Setup(path);
+            sim.printGrid();
+            for (int step = 0; step < 500 && !sim.over && !sim.missionClear; step++)
+            {
+                sim.Start();
+            }
+
+            StringBuilder sb = new StringBuilder();
+            foreach (string grid in sim.resultLogger.results)
+            {
+                string text = Regex.Replace(grid, "</?color[^>]*>", string.Empty).Replace(path, file);
+                foreach (string row in text.Split('\n'))
+                {
+                    if (row.Trim().Length > 0)
+                    {
+                        sb.AppendLine(row.TrimEnd());
+                    }
+                }
+                sb.AppendLine("----");
+            }
+            sb.Append(sim.missionClear ? "clear" : sim.over ? "over" : "stopped");
+            sb.Append(": score " + sim.score + ", stars " + sim.star + ", moves " + sim.moveCount + "/" + sim.moveLimit);
+            return sb.ToString();
+        }
+
+        static string ResolveStage(string file)
+        {
+            string[] tries =
+            {
+                file,
+                Path.Combine(Application.dataPath, "Resources", "stage", "Normal", file),
+                Path.Combine(Application.dataPath, "Resources", "stage", "Normal", file + ".json"),
+                Path.Combine(Application.streamingAssetsPath, file),
+            };
+            return tries.FirstOrDefault(File.Exists);
+        }
+
+        // Runs `seconds` of frames; when a scene load began meanwhile, runs until it is up.
+        static void Settle(int builds, float seconds)
+        {
+            Engine.RunSeconds(seconds);
+            if (World.MainBuilds > builds || Data_Manager.isSceneLoading || Engine.ActiveScene != World.MainScene)
+            {
+                World.WaitForMainScene(builds, 15f);
+            }
+        }
+
+        static Type FindType(string name)
+        {
+            foreach (Assembly asm in new[] { typeof(Data_Manager).Assembly, typeof(GameObject).Assembly })
+            {
+                Type t = asm.GetTypes().FirstOrDefault(x => x.Name == name || x.FullName == name);
+                if (t != null)
+                {
+                    return t;
+                }
+            }
+            return null;
+        }
+
+        // The scene's component of that type, an active one first (inactive ones too).
+        static Component FindComponent(Type type)
+        {
+            List<Component> all = AllObjects().Select(g => g.GetComponent(type)).Where(c => c != null).ToList();
+            return all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
+        }
+
+        // A GameObject by name, an active one first; inactive ones only when allowed.
+        public static GameObject FindObject(string name, bool includeInactive)
+        {
+            List<GameObject> all = AllObjects().Where(g => g.name == name).ToList();
+            GameObject active = all.FirstOrDefault(g => g.activeInHierarchy);
+            return active != null || !includeInactive ? active : all.FirstOrDefault();
+        }
+
+        static IEnumerable<GameObject> AllObjects()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>(true).Select(t => t.gameObject);
+        }
+
+        static object Parse(string s, Type type)
+        {
+            if (type == typeof(string)) return s;
+            if (type == typeof(int)) return int.Parse(s, CultureInfo.InvariantCulture);
+            if (type == typeof(long)) return long.Parse(s, CultureInfo.InvariantCulture);
+            if (type == typeof(float)) return float.Parse(s, CultureInfo.InvariantCulture);
+            if (type == typeof(bool)) return bool.Parse(s);
+            if (type.IsEnum) return Enum.Parse(type, s, true);
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject go = FindObject(s, true);
+                if (go == null)
+                {
+                    throw new ArgumentException("no object named " + s);
+                }
+                return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
+            }
+            throw new ArgumentException("cannot pass " + s + " as " + type.Name);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Host
+{
+    // "Front": the loader (kept across loads by its Init) and FrontScene, which opens "New_UI".
+    public static class FrontSceneBuilder
+    {
+        public static void Build()
+        {
+            Kit.Add<UILoader>("UILoader", null);
+            Kit.Add<Camera>("Main Camera", null);
+            Kit.Add<FrontScene>("FrontScene", null);
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    // The program's world: registers the two scenes, starts the game and runs commands.
+    // The tests use the same entry (Start, Run, Screen).
+    public static class World
+    {
+        public const string FrontScene = "Front";
+        public const string MainScene = "New_UI";
+
+        // The popups the last "New_UI" build made (printed when active).
+        public static readonly List<GameObject> Windows = new List<GameObject>();
+
+        // Counts the "New_UI" builds, so a command can wait for a scene load it caused.
+        public static int MainBuilds { get; internal set; }
+
+        // A fresh world: empty engine, the given save folder, seeded Random, the game started
+        // from "Front" until "New_UI" runs. Returns the first screen.
+        public static string Start(string persistentDataPath, int seed)
+        {
+            // The Classic save and the Simulator's copies use BinaryFormatter (DESIGN.md).
+            AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
+            Engine.Reset();
+            ResetGameStatics();
+            Directory.CreateDirectory(persistentDataPath);
+            Application.persistentDataPath = persistentDataPath;
+            UnityEngine.Random.InitState(seed);
+            Engine.RegisterScene(FrontScene, FrontSceneBuilder.Build);
+            Engine.RegisterScene(MainScene, MainSceneBuilder.Build);
+            Windows.Clear();
+            MainBuilds = 0;
+            ScreenPrinter.Drain();
+
+            SceneManager.LoadScene(FrontScene);
+            WaitForMainScene(0, 30f);
+            return ScreenPrinter.Print();
+        }
+
+        // Runs one command line and returns the screen printed after it ("" for quit).
+        public static string Run(string line)
+        {
+            return Commands.Run(line);
+        }
+
+        public static string Screen()
+        {
+            return ScreenPrinter.Print();
+        }
+
+        // Runs frames until "New_UI" has been built more than `builds` times and ran 1 s,
+        // or until maxSeconds passed. Returns true when the scene came up.
+        public static bool WaitForMainScene(int builds, float maxSeconds)
+        {
+            int frames = (int)Math.Ceiling(maxSeconds / Engine.FrameTime);
+            for (int i = 0; i < frames; i++)
+            {
+                if (MainBuilds > builds && Engine.ActiveScene == MainScene)
+                {
+                    Engine.RunSeconds(1f);
+                    return true;
+                }
+                Engine.RunFrames(1);
+            }
+            return false;
+        }
+
+        // The game's statics outlive Engine.Reset (as they outlive a scene load); a fresh world
+        // puts them back to a first launch.
+        static void ResetGameStatics()
+        {
+            MainSceneScript.mode = GameMode.StageSelect;
+            MainSceneScript.stageNum = 0;
+            MainSceneScript.isDirectGame = false;
+            MainSceneScript.isGameStarted = false;
+            MainSceneScript.playCount = 0;
+            PlayerData.instance = null;
+            UITutorial.currentTutorial = null;
+            Data_Manager.isSceneLoading = false;
+            InApp_Manager.OnComplete = null;
+            foreach (string name in new[] { "isInitialized", "storeController", "extensionProvider", "_instance" })
+            {
+                FieldInfo f = typeof(InApp_Manager).GetField(name, BindingFlags.Static | BindingFlags.NonPublic);
+                if (f != null)
+                {
+                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                }
+            }
+        }
+    }
+}

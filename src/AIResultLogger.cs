@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+// Keeps the grids a Simulator prints.
+public class AIResultLogger
+{
+    public List<string> results = new List<string>();
+
+    public void AddResult(string message)
+    {
+        results.Add(message);
+    }
+
+    public override string ToString()
+    {
+        return string.Join("\n", results);
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+using UnityEngine;
+
+// The start of "New_UI": the game state kept across scene loads, and the lobby or the game it opens in.
+public class MainSceneScript : MonoBehaviour
+{
+    public static GameMode mode = GameMode.StageSelect;
+    public static int stageNum;
+    public static bool isDirectGame;
+    public static bool isGameStarted;
+    public static int playCount;
+    public static int originScreenHeight;
+    public static float dpi;
+    public static bool isTypeNormal = true;
+
+    public static MainSceneScript Instance;
+
+    public Camera camGame;
+    public Camera camUI;
+
+    // The game's data first (the board's tiles, which it colours, build on first use), then the blocks
+    // laid out from that data, then the buttons.
+    static readonly Type[] m_InitOrder = { typeof(Data_Manager), typeof(BlockCreate_Manager), typeof(Button_Manager) };
+
+    void Awake()
+    {
+        Instance = this;
+        isGameStarted = false;
+
+        if (PlayerData.instance == null)
+        {
+            PlayerData.Load();
+        }
+    }
+
+    void Start()
+    {
+        if (mode == GameMode.Classic || mode == GameMode.Stage)
+        {
+            if (mode == GameMode.Stage)
+            {
+                Data_Manager.Instance.LoadStageData();
+            }
+
+            MonoBehaviour[] behaviours = FindObjectsOfType<MonoBehaviour>();
+            foreach (Type type in m_InitOrder)
+            {
+                foreach (MonoBehaviour behaviour in behaviours)
+                {
+                    if (behaviour.GetType() == type && behaviour is IInit)
+                    {
+                        ((IInit)behaviour).Init();
+                    }
+                }
+            }
+
+            isGameStarted = true;
+            playCount++;
+        }
+        else
+        {
+            Data_Manager.Instance.m_Sound_Manager.m_MainBGM.Play();
+            Data_Manager.Instance.CheckDailyReward();
+        }
+
+        Data_Manager.isSceneLoading = false;
+    }
+
+    public static float GetDPI()
+    {
+        return Screen.dpi;
+    }
+
+    // A 50 dp banner in the 1280-high canvas; none once ads are removed.
+    public static float CalculateBannerHeight()
+    {
+        if (PlayerPrefs.GetInt("RemoveAds", 0) == 1)
+        {
+            return 0f;
+        }
+
+        return 50f * dpi / 160f * 1280f / Screen.height;
+    }
+
+    public void Button_Classic()
+    {
+        mode = GameMode.Classic;
+        isDirectGame = true;
+        UILoader.OpenReloadLevel(false);
+    }
+
+    // num is the stage as shown, from 1.
+    public void Button_Stage(int num)
+    {
+        mode = GameMode.Stage;
+        stageNum = num - 1;
+        isDirectGame = true;
+        UILoader.OpenReloadLevel(false);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// One sound effect clip; SFXManager reads these in SFX enum order.
+public class SFXClip : MonoBehaviour
+{
+    public AudioClip SFXClipFile;
+}

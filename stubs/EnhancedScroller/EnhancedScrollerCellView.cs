@@ -1,0 +1,11 @@
+// Stand-in for EnhancedScroller (EnhancedUI.EnhancedScroller): the base of a cell view.
+using UnityEngine;
+
+namespace EnhancedUI.EnhancedScroller
+{
+    public class EnhancedScrollerCellView : MonoBehaviour
+    {
+        public int cellIndex;
+        public int dataIndex;
+    }
+}

@@ -1,0 +1,68 @@
+// Stand-in for the Unity engine (UnityEngine): plain, deterministic, no rendering.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    // No clips: the current state is the last one Play named, else "End" (Rebind returns to it).
+    // Triggers are recorded and change nothing; animation events never fire.
+    public class Animator : Behaviour
+    {
+        public const string EndState = "End";
+
+        static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
+
+        public readonly List<string> Triggers = new List<string>();
+
+        public string CurrentState { get; private set; } = EndState;
+
+        [SerializeField]
+        RuntimeAnimatorController m_Controller;
+
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { return m_Controller; }
+            set { m_Controller = value; }
+        }
+
+        // FNV-1a: stable across runs; every name hashed is remembered for Play(int).
+        public static int StringToHash(string name)
+        {
+            uint hash = 2166136261;
+            foreach (char c in name)
+            {
+                hash = (hash ^ c) * 16777619;
+            }
+            s_Names[(int)hash] = name;
+            return (int)hash;
+        }
+
+        public void Play(string stateName)
+        {
+            CurrentState = stateName;
+        }
+
+        public void Play(int stateNameHash)
+        {
+            CurrentState = s_Names.TryGetValue(stateNameHash, out string name) ? name : stateNameHash.ToString();
+        }
+
+        public void Rebind()
+        {
+            CurrentState = EndState;
+        }
+
+        public void StopPlayback()
+        {
+        }
+
+        public void SetTrigger(string name)
+        {
+            Triggers.Add(name);
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo(CurrentState);
+        }
+    }
+}

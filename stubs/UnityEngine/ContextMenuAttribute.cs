@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine (UnityEngine): plain, deterministic, no rendering.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    public class ContextMenuAttribute : Attribute
+    {
+        public readonly string menuItem;
+
+        public ContextMenuAttribute(string itemName)
+        {
+            menuItem = itemName;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the Unity engine (UnityEngine): plain, deterministic, no rendering.
+namespace UnityEngine
+{
+    public class MeshRenderer : Renderer
+    {
+    }
+}

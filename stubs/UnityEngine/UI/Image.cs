@@ -1,0 +1,18 @@
+// Stand-in for the Unity engine (UnityEngine.UI): plain, deterministic, no rendering.
+namespace UnityEngine.UI
+{
+    public class Image : MaskableGraphic
+    {
+        [SerializeField]
+        Sprite m_Sprite;
+        [SerializeField]
+        float m_FillAmount = 1f;
+
+        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+
+        public void SetNativeSize()
+        {
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+
+// A fresh world for one test: a new save folder (so empty PlayerPrefs), seeded Random, the scenes
+// built by the host's own code, and the host's commands to drive it.
+public sealed class TestWorld : IDisposable
+{
+    public readonly string DataPath = Path.Combine(Path.GetTempPath(), "worldtests_" + Guid.NewGuid().ToString("N"));
+
+    // The screen printed once the game is up.
+    public readonly string FirstScreen;
+
+    public TestWorld(int seed = 1)
+    {
+        FirstScreen = World.Start(DataPath, seed);
+    }
+
+    // A host command line (swipe, tap, click, wait, show, simulate); returns the screen after it.
+    public string Run(string command)
+    {
+        return World.Run(command);
+    }
+
+    // The scene's component of that type (inactive objects too).
+    public static T Find<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectOfType<T>(true);
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        try
+        {
+            Directory.Delete(DataPath, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+}
