@@ -8,7 +8,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 namespace Host
 {
@@ -239,7 +238,7 @@ namespace Host
         static void Settle(int builds, float seconds)
         {
             Engine.RunSeconds(seconds);
-            if (World.MainBuilds > builds || Data_Manager.isSceneLoading || Engine.ActiveScene != World.MainScene)
+            if (World.MainBuilds > builds || Engine.ActiveScene != World.MainScene)
             {
                 World.WaitForMainScene(builds, 15f);
             }

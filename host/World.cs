@@ -24,8 +24,6 @@ namespace Host
         // from "Front" until "New_UI" runs. Returns the first screen.
         public static string Start(string persistentDataPath, int seed)
         {
-            // The Classic save and the Simulator's copies use BinaryFormatter (DESIGN.md).
-            AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
             Engine.Reset();
             ResetGameStatics();
             Directory.CreateDirectory(persistentDataPath);

@@ -10,7 +10,7 @@ public class Particle_Manager : MonoBehaviour
     public float m_EffectTime = 1f;
 
     // m_Effects is in PARTICLEEFFECT order; the last argument is kept for the callers' shape.
-    public void PlayEffect(PARTICLEEFFECT effect, Vector3 position, Quaternion rotation, Transform parent, bool isOnce = false)
+    public void PlayEffect(PARTICLEEFFECT effect, Vector3 position, Quaternion rotation, Transform parent, bool option = false)
     {
         if ((int)effect >= m_Effects.Length)
         {
