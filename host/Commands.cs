@@ -27,6 +27,8 @@ namespace Host
                 return string.Empty;
             }
 
+            // The saves that earlier frames ran on workers end first, so the next load reads them.
+            Loom.WaitForWorkers();
             string note;
             try
             {
@@ -160,10 +162,10 @@ namespace Host
             return string.Empty;
         }
 
-        // A pointer click on the named active object.
+        // A pointer click on the named active object, or on the board tile "cell X Y".
         static string Click(string name)
         {
-            GameObject go = FindObject(name, false);
+            GameObject go = name.StartsWith("cell ") ? Tile(name.Split(' ')) : FindObject(name, false);
             if (go == null)
             {
                 return "no active object named " + name;
@@ -183,6 +185,18 @@ namespace Host
 
             Settle(builds, TapSeconds);
             return handled == 0 ? "nothing on " + name + " takes a click" : string.Empty;
+        }
+
+        static GameObject Tile(string[] w)
+        {
+            BGPanel_Script[,] tiles = Data_Manager.Instance != null && Data_Manager.Instance.m_BGPanel_Manager != null ? Data_Manager.Instance.m_BGPanel_Manager.m_BG_List : null;
+            int x, y;
+            if (tiles == null || w.Length != 3 || !int.TryParse(w[1], out x) || !int.TryParse(w[2], out y)
+                || x < 0 || y < 0 || x >= tiles.GetLength(0) || y >= tiles.GetLength(1) || tiles[x, y] == null)
+            {
+                return null;
+            }
+            return tiles[x, y].gameObject;
         }
 
         // Runs the Simulator's AI on a stage file until it is over or cleared; prints the grids

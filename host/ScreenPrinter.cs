@@ -50,6 +50,10 @@ namespace Host
                     sb.AppendLine("window " + w.name + Texts(w));
                 }
             }
+            if (inMain && dm.m_Mission_Manager != null && dm.m_Mission_Manager.m_MissionMark.activeInHierarchy)
+            {
+                sb.AppendLine("mark: daily mission cleared");
+            }
 
             List<string> sounds = Drain();
             if (sounds.Count > 0)
@@ -71,6 +75,13 @@ namespace Host
                 sb.Append(" | best " + PlayerPrefs.GetInt("HighScore", 0));
             }
             sb.Append(" | coins " + dm.m_Coin);
+            TextMeshProUGUI[] items = MainSceneScript.mode == GameMode.Stage ? dm.m_TopInfo_Stage?.m_ItemCount
+                : MainSceneScript.mode == GameMode.Classic ? dm.m_TopInfo_Classic?.m_ItemCount : null;
+            if (items != null)
+            {
+                string[] names = { "shuffle", "del2", "del4", "move", "hammer" };
+                sb.Append(" | items " + string.Join(" ", items.Select((t, i) => (i < names.Length ? names[i] : "?") + " " + (t != null ? t.text : "-"))));
+            }
             if (MainSceneScript.mode == GameMode.Stage && dm.m_StageData != null && dm.m_StageData.moveLimitArray != null
                 && dm.m_StageData.moveLimitArray.Length > dm.stageLevel)
             {

@@ -86,7 +86,7 @@ public class CollectionPreviewPopup : MonoBehaviour
         if (MainSceneScript.mode != GameMode.StageSelect)
         {
             Data_Manager.Instance.Cell_Count = cellCount;
-            Data_Manager.Instance.m_Sound_Manager.ChangeSet((SOUND_SET)Data_Manager.Instance.m_StageData.musicNumber);
+            Data_Manager.Instance.m_Sound_Manager.ChangeSet(Data_Manager.Instance.m_Current_Sound_Set);
             Data_Manager.Instance.m_Sound_Manager.StartAudioAnyway();
         }
         else if(PlayerData.instance.selectedBgm>-1)

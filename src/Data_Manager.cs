@@ -572,6 +572,7 @@ public class Data_Manager : MonoBehaviour, IInit
 
         int oldScore = m_Score;
         m_Score += score;
+        m_Mission_Manager.ReportMission(0, m_Score);
 
         if (MainSceneScript.mode == GameMode.Classic)
         {
@@ -947,6 +948,8 @@ public class Data_Manager : MonoBehaviour, IInit
 
     IEnumerator InvokeOpenResult()
     {
+        // The game is over: an earlier save of it must not be resumed.
+        DeleteSaveData();
         yield return new WaitForSeconds(2.0f);
 
         while (GameObject.Find("GameOverAddNum(Clone)"))
@@ -954,6 +957,8 @@ public class Data_Manager : MonoBehaviour, IInit
             yield return new WaitForSeconds(0.1f);
         }
 
+        // The best takes the final score, with the end-of-game payout.
+        PlayerPrefs.SetInt("HighScore", Mathf.Max(m_Score, PlayerPrefs.GetInt("HighScore", 0)));
         m_Result_Window.SetActive(true);
     }
 

@@ -59,8 +59,18 @@ public class MainSceneScript : MonoBehaviour
         }
         else
         {
-            Data_Manager.Instance.m_Sound_Manager.m_MainBGM.Play();
-            Data_Manager.Instance.CheckDailyReward();
+            // The saved sound settings and stats counts, which Data_Manager.Initialize reads in a game.
+            Data_Manager dm = Data_Manager.Instance;
+            dm.isBGMOn = PlayerPrefs.GetInt("BGM_STATE", 1) == 1;
+            dm.isSFXOn = PlayerPrefs.GetInt("SFX_STATE", 1) == 1;
+            dm.Audio.volume = dm.isSFXOn ? 1f : 0f;
+            for (int i = 0; i < 12; i++)
+            {
+                dm.m_GetNumCell[i] = PlayerPrefs.GetInt("GetNum_Cell_" + (2 << i), 0);
+            }
+            dm.m_Sound_Manager.m_MainBGM.Play();
+            dm.SetMainBGMVolume();
+            dm.CheckDailyReward();
         }
 
         Data_Manager.isSceneLoading = false;

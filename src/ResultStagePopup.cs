@@ -125,7 +125,7 @@ public class ResultStagePopup : MonoBehaviour
         // Lays out the milestone strip around the old total before any star moves.
         MoveReward(0);
 
-        if(MainSceneScript.stageNum == Data_Manager.MAX_STAGE)
+        if(MainSceneScript.stageNum + 1 == Data_Manager.MAX_STAGE)
         {
             nextBtn.interactable = false;
         }
@@ -207,7 +207,7 @@ public class ResultStagePopup : MonoBehaviour
 
         for(int starCount = oldTotalStar + 1; starCount <= PlayerData.instance.totalStar; ++starCount)
         {
-            if (starCount % starInterval == 0 && starCount > 0 && starCount > PlayerData.instance.totalStar) {
+            if (starCount % starInterval == 0 && starCount > 0) {
                 int getGold = (starCount % 50 == 0) ? rewardGold_50 : rewardGold_10;
                 Data_Manager.Instance.AddCoin(getGold);
                 Debug.Log(starCount + " 획득 : " + getGold);

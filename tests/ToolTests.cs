@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// J25-J28: the simulate command, the debug filler, sound effects and the album list control.
+public class ToolTests
+{
+    // J25: simulate plays each shipped stage to a clear or a game over, printing every grid.
+    [Fact]
+    public void SimulateEndsEachShippedStageInAClearOrAGameOver()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            for (int stage = 1; stage <= 6; stage++)
+            {
+                string[] lines = world.Run("simulate " + stage + ".json").Trim().Split('\n');
+                Match end = Regex.Match(lines.Last(), @"^(clear|over): score \d+, stars [0-3], moves (\d+)/\d+$");
+                Assert.True(end.Success, lines.Last());
+                Assert.Equal(int.Parse(end.Groups[2].Value) + 1, lines.Count(l => l.StartsWith("MoveLimit :")));
+            }
+        }
+    }
+
+    // J26: the debug button named 64 fills the first cells with 2, 4, 8, 16 and 32.
+    [Fact]
+    public void DebugButton64FillsTheBoardWith2To32()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run("tap MainSceneScript.Button_Classic");
+            world.Run("click 64");
+            BlockCreate_Manager blocks = TestWorld.Find<BlockCreate_Manager>();
+            Assert.Equal(new[] { 2, 4, 8, 16, 32 }, blocks.m_Panel_List.Select(p => p.m_BlockNum));
+            Assert.Equal(new[] { 2, 4, 8, 16, 32 }, new[] { blocks.m_Panel_Array[0, 0], blocks.m_Panel_Array[0, 1],
+                blocks.m_Panel_Array[0, 2], blocks.m_Panel_Array[0, 3], blocks.m_Panel_Array[1, 0] }.Select(p => p.m_BlockNum));
+        }
+    }
+
+    // J27: Play_SFX follows the SFX toggle, SFXPlayer plays a frame after it is enabled once a game
+    // was played, QueueSFX starts a source on Master/SFX and does not double a non-duplicate one.
+    [Fact]
+    public void SoundEffectsPlayWhereAndWhenAsked()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run("tap DailyRewardPopup.GetButton");
+            Assert.DoesNotContain("sounds:", world.Run("tap Button_Manager.Button_SFX"));
+            Assert.Contains("sounds: BUTTON_SOUND", world.Run("tap Button_Manager.Button_SFX"));
+
+            Assert.DoesNotContain("COIN_SOUND", EnableSfxPlayer(world));
+            world.Run("tap MainSceneScript.Button_Classic");
+            Assert.Contains("sounds: COIN_SOUND", EnableSfxPlayer(world));
+
+            SFXManager manager = TestWorld.Find<SFXManager>();
+            world.Run("tap SFXManager.QueueSFX COIN_SOUND true");
+            AudioSource source = Assert.Single(manager.GetComponentsInChildren<AudioSource>());
+            Assert.True(source.isPlaying);
+            Assert.Equal("COIN_SOUND", source.clip.name);
+            Assert.Equal("Master/SFX", source.outputAudioMixerGroup.name);
+            world.Run("tap SFXManager.QueueSFX COIN_SOUND true");
+            Assert.Single(manager.GetComponentsInChildren<AudioSource>());
+            world.Run("tap SFXManager.QueueSFX COIN_SOUND false");
+            Assert.Equal(2, manager.GetComponentsInChildren<AudioSource>().Count(s => s.isPlaying));
+        }
+    }
+
+    // An object carrying an SFXPlayer (as a prefab would) is enabled; the screens a frame apart.
+    static string EnableSfxPlayer(TestWorld world)
+    {
+        GameObject go = new GameObject("Sfx");
+        go.SetActive(false);
+        go.AddComponent<SFXPlayer>().sfxData = new SFXPlayData { sfx = SFX.COIN_SOUND };
+        go.SetActive(true);
+        string now = world.Run("show");
+        Assert.DoesNotContain("COIN_SOUND", now);
+        Engine.RunFrames(1);
+        return world.Run("show");
+    }
+
+    // J28: the album list's caller (beat select open) hears the current album on ScrollReset and
+    // the new one after JumpToIndex's tween; one cell per album shows its title.
+    [Fact]
+    public void AlbumListReportsTheCurrentAlbumThenTheOneJumpedTo()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run("tap DailyRewardPopup.GetButton");
+            world.Run("tap Button_Manager.Button_BeatSelect");
+            BeatSelectScrollManager list = TestWorld.Find<BeatSelectScrollManager>();
+            string[] titles = new[] { "MUSIC_03", "MUSIC_04", "MUSIC_05", "MUSIC_06", "MUSIC_07" }
+                .Select(Lean.Localization.LeanLocalization.GetTranslationText).ToArray();
+            List<int> heard = new List<int>();
+            list.SetData(titles, new Sprite[5]);
+            list.onSelected = heard.Add;
+            list.currAlbum = (int)Data_Manager.Instance.m_Current_Sound_Set;
+
+            list.ScrollReset();
+            Assert.Equal(0, heard.Last());
+            Assert.Equal(titles, list.scroller.GetComponentsInChildren<BoxMusicCellView>().Select(c => c.albumTitle.text));
+
+            heard.Clear();
+            list.JumpToIndex(3);
+            Engine.RunFrames(5);
+            Assert.Empty(heard);
+            world.Run("wait 0.5");
+            Assert.Equal(3, heard.Last());
+        }
+    }
+}
