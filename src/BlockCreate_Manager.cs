@@ -188,7 +188,7 @@ public class BlockCreate_Manager : MonoBehaviour, IInit
     // value doubles. Panel_Script.MoveAndDeletePanel plays it with the mover's attrType1.
     private void Merge(Panel_Script tile, Panel_Script next, int x, int y, int nx, int ny, DRAG_DIRECTION direction)
     {
-        CellType1 mergeType = MergeCellType(tile.attrType1, next.attrType1);
+        CellType1 mergeType = Simulator.MergeCellType(tile.attrType1, next.attrType1);
         int fruit = (tile.attrType1 == CellType1.Fruit ? 1 : 0) + (next.attrType1 == CellType1.Fruit ? 1 : 0);
         if (mergeType == CellType1.Bomb || mergeType == CellType1.Reverse)
         {
@@ -219,19 +219,6 @@ public class BlockCreate_Manager : MonoBehaviour, IInit
             m_Merged.Add(tile);
         }
         tile.MoveAndDeletePanel(BGPosition(nx, ny), new Vector2(nx, ny), next, next.Pos, direction);
-    }
-
-    private CellType1 MergeCellType(CellType1 cellType1, CellType1 cellType2)
-    {
-        if (cellType1 == CellType1.None || cellType2 == CellType1.None)
-            return cellType1 | cellType2;
-        if (cellType1 == CellType1.Bomb || cellType2 == CellType1.Bomb)
-            return CellType1.Bomb;
-        if (cellType1 == CellType1.Reverse && cellType2 == CellType1.Reverse)
-            return CellType1.None;
-        if (cellType1 == CellType1.Reverse || cellType2 == CellType1.Reverse)
-            return CellType1.Reverse;
-        return CellType1.None;
     }
 
     // After the slides and merges have played: Simulator.postProcess (collected numbers, neighbours

@@ -1080,7 +1080,7 @@ HighNumber: {10}
         }
     }
 
-    private CellType1 MergeCellType(CellType1 cellType1, CellType1 cellType2)
+    public static CellType1 MergeCellType(CellType1 cellType1, CellType1 cellType2)
     {
         // When either side is None the OR returns the other type, provided None is 0.
         if (cellType1 == CellType1.None || cellType2 == CellType1.None)

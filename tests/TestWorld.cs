@@ -7,13 +7,17 @@ using UnityEngine;
 // built by the host's own code, and the host's commands to drive it.
 public sealed class TestWorld : IDisposable
 {
-    public readonly string DataPath = Path.Combine(Path.GetTempPath(), "worldtests_" + Guid.NewGuid().ToString("N"));
+    // The save folder sits in a folder of its own, which also takes the files the game names
+    // with a backslash beside it (the daily missions' MS.bin).
+    readonly string m_Root = Path.Combine(Path.GetTempPath(), "worldtests_" + Guid.NewGuid().ToString("N"));
+    public readonly string DataPath;
 
     // The screen printed once the game is up.
     public readonly string FirstScreen;
 
     public TestWorld(int seed = 1)
     {
+        DataPath = Path.Combine(m_Root, "data");
         FirstScreen = World.Start(DataPath, seed);
     }
 
@@ -34,7 +38,7 @@ public sealed class TestWorld : IDisposable
         Engine.Reset();
         try
         {
-            Directory.Delete(DataPath, true);
+            Directory.Delete(m_Root, true);
         }
         catch (IOException)
         {
