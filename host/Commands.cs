@@ -11,22 +11,17 @@ using UnityEngine.EventSystems;
 
 namespace Host
 {
-    // The typed commands: swipe, tap, click, wait, show, quit, simulate.
+    // The typed commands: swipe, tap, click, wait, show, simulate (quit is the program's).
     public static class Commands
     {
         const float SwipeSeconds = 1f;
         const float TapSeconds = 0.5f;
         const float SwipeDistance = 200f;
 
-        // Runs one line; returns the screen after it, "" for quit (and for blank lines).
+        // Runs one line; returns the screen after it (after simulate: its grids).
         public static string Run(string line)
         {
-            string[] words = (line ?? string.Empty).Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0 || words[0].StartsWith("#"))
-            {
-                return string.Empty;
-            }
-
+            string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
             // The saves that earlier frames ran on workers end first, so the next load reads them.
             Loom.WaitForWorkers();
             string note;
@@ -40,22 +35,15 @@ namespace Host
                 note = "error: " + inner.GetType().Name + ": " + inner.Message;
             }
 
-            if (note == null)
-            {
-                return string.Empty;
-            }
-
             string screen = words[0] == "simulate" ? string.Empty : ScreenPrinter.Print();
             return note.Length == 0 ? screen : note + "\n" + screen;
         }
 
-        // Returns a note to print before the screen ("" none), or null for quit.
+        // Returns a note to print before the screen ("" none).
         static string Do(string[] w)
         {
             switch (w[0])
             {
-                case "quit":
-                    return null;
                 case "show":
                     return string.Empty;
                 case "wait":
@@ -181,10 +169,9 @@ namespace Host
             {
                 h.OnPointerClick(data);
             }
-            int handled = handlers.Length;
 
             Settle(builds, TapSeconds);
-            return handled == 0 ? "nothing on " + name + " takes a click" : string.Empty;
+            return handlers.Length == 0 ? "nothing on " + name + " takes a click" : string.Empty;
         }
 
         static GameObject Tile(string[] w)
@@ -236,16 +223,11 @@ namespace Host
             return sb.ToString();
         }
 
+        // A path, or a file name among the shipped stages.
         static string ResolveStage(string file)
         {
-            string[] tries =
-            {
-                file,
-                Path.Combine(Application.dataPath, "Resources", "stage", "Normal", file),
-                Path.Combine(Application.dataPath, "Resources", "stage", "Normal", file + ".json"),
-                Path.Combine(Application.streamingAssetsPath, file),
-            };
-            return tries.FirstOrDefault(File.Exists);
+            string shipped = Path.Combine(Application.dataPath, "Resources", "stage", "Normal", file);
+            return File.Exists(file) ? file : File.Exists(shipped) ? shipped : null;
         }
 
         // Runs `seconds` of frames; when a scene load began meanwhile, runs until it is up.
@@ -295,18 +277,17 @@ namespace Host
         {
             if (type == typeof(string)) return s;
             if (type == typeof(int)) return int.Parse(s, CultureInfo.InvariantCulture);
-            if (type == typeof(long)) return long.Parse(s, CultureInfo.InvariantCulture);
             if (type == typeof(float)) return float.Parse(s, CultureInfo.InvariantCulture);
             if (type == typeof(bool)) return bool.Parse(s);
             if (type.IsEnum) return Enum.Parse(type, s, true);
-            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            if (type == typeof(GameObject))
             {
                 GameObject go = FindObject(s, true);
                 if (go == null)
                 {
                     throw new ArgumentException("no object named " + s);
                 }
-                return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
+                return go;
             }
             throw new ArgumentException("cannot pass " + s + " as " + type.Name);
         }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Host
 {
     // "Front": the loader (kept across loads by its Init) and FrontScene, which opens "New_UI".
@@ -8,7 +6,6 @@ namespace Host
         public static void Build()
         {
             Kit.Add<UILoader>("UILoader", null);
-            Kit.Add<Camera>("Main Camera", null);
             Kit.Add<FrontScene>("FrontScene", null);
         }
     }

@@ -18,8 +18,6 @@ namespace Host
         Transform m_Prefabs;
         Transform m_Popups;
         Transform m_Hud;
-        Camera m_CamGame;
-        Camera m_CamUI;
         Data_Manager m_Data;
         Button_Manager m_Buttons;
         Sound_Manager m_Sound;
@@ -39,13 +37,13 @@ namespace Host
         void Make()
         {
             // Awake runs in this order: cameras, the data, the rest.
-            m_CamGame = Kit.Add<Camera>("Main Camera", null);
+            Camera camGame = Kit.Add<Camera>("Main Camera", null);
             GameObject uiRoot = Kit.Obj("UI Root", null);
-            m_CamUI = Kit.Add<Camera>("Camera", uiRoot.transform);
+            Camera camUI = Kit.Add<Camera>("Camera", uiRoot.transform);
             m_Data = Kit.Add<Data_Manager>("Data_Manager", null);
             MainSceneScript main = Kit.Add<MainSceneScript>("MainSceneScript", null);
-            main.camGame = m_CamGame;
-            main.camUI = m_CamUI;
+            main.camGame = camGame;
+            main.camUI = camUI;
             EventSystem eventSystem = Kit.Add<EventSystem>("EventSystem", null);
 
             // Templates live under an inactive root, as prefabs outside the scene.
@@ -77,7 +75,7 @@ namespace Host
             dm.m_Sound_Manager = m_Sound;
             dm.m_Mission_Manager = mission;
             dm.m_Particle_Manager = m_Particles;
-            dm.NGUI_Camera = m_CamUI;
+            dm.NGUI_Camera = camUI;
         }
 
         // One clip per SFX value, named after it (Data_Manager.SFX and the SFXClips share them).

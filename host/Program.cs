@@ -36,7 +36,7 @@ namespace Host
                 {
                     break;
                 }
-                Console.Write(World.Run(command));
+                Console.Write(Commands.Run(command));
             }
             return 0;
         }

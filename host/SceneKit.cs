@@ -19,9 +19,9 @@ namespace Host
             return go;
         }
 
-        public static T Add<T>(string name, Transform parent, bool active = true) where T : Component
+        public static T Add<T>(string name, Transform parent) where T : Component
         {
-            return Obj(name, parent, active).AddComponent<T>();
+            return Obj(name, parent).AddComponent<T>();
         }
 
         // A UI object: its transform is a RectTransform.

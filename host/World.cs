@@ -7,8 +7,8 @@ using UnityEngine.SceneManagement;
 
 namespace Host
 {
-    // The program's world: registers the two scenes, starts the game and runs commands.
-    // The tests use the same entry (Start, Run, Screen).
+    // The program's world: registers the two scenes and starts the game; Commands.Run drives it.
+    // The tests use the same entry.
     public static class World
     {
         public const string FrontScene = "Front";
@@ -31,7 +31,6 @@ namespace Host
             UnityEngine.Random.InitState(seed);
             Engine.RegisterScene(FrontScene, FrontSceneBuilder.Build);
             Engine.RegisterScene(MainScene, MainSceneBuilder.Build);
-            Windows.Clear();
             MainBuilds = 0;
             ScreenPrinter.Drain();
 
@@ -40,20 +39,9 @@ namespace Host
             return ScreenPrinter.Print();
         }
 
-        // Runs one command line and returns the screen printed after it ("" for quit).
-        public static string Run(string line)
-        {
-            return Commands.Run(line);
-        }
-
-        public static string Screen()
-        {
-            return ScreenPrinter.Print();
-        }
-
         // Runs frames until "New_UI" has been built more than `builds` times and ran 1 s,
-        // or until maxSeconds passed. Returns true when the scene came up.
-        public static bool WaitForMainScene(int builds, float maxSeconds)
+        // or until maxSeconds passed.
+        public static void WaitForMainScene(int builds, float maxSeconds)
         {
             int frames = (int)Math.Ceiling(maxSeconds / Engine.FrameTime);
             for (int i = 0; i < frames; i++)
@@ -61,11 +49,10 @@ namespace Host
                 if (MainBuilds > builds && Engine.ActiveScene == MainScene)
                 {
                     Engine.RunSeconds(1f);
-                    return true;
+                    return;
                 }
                 Engine.RunFrames(1);
             }
-            return false;
         }
 
         // The game's statics outlive Engine.Reset (as they outlive a scene load); a fresh world

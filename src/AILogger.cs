@@ -17,20 +17,15 @@ public class AILogger
         }
     }
 
-    public List<string> logs = new List<string>();
+    private List<string> m_Logs = new List<string>();
 
     public void AddLog(string message)
     {
-        logs.Add(message);
+        m_Logs.Add(message);
     }
 
     public void AddLogFormat(string format, params object[] args)
     {
-        logs.Add(string.Format(format, args));
-    }
-
-    public override string ToString()
-    {
-        return string.Join("\n", logs);
+        m_Logs.Add(string.Format(format, args));
     }
 }

@@ -9,9 +9,4 @@ public class AIResultLogger
     {
         results.Add(message);
     }
-
-    public override string ToString()
-    {
-        return string.Join("\n", results);
-    }
 }

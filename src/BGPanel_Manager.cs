@@ -1,8 +1,8 @@
 using UnityEngine;
 
 // The board's tiles: a grid of BGPanel_Script clones, 4x4 in Classic and the stage's size in Stage,
-// with the stage's floors and flags. Built by Init or on first use, whichever comes first.
-public class BGPanel_Manager : MonoBehaviour, IInit
+// with the stage's floors and flags. Built on first use, once the stage data is loaded.
+public class BGPanel_Manager : MonoBehaviour
 {
     public GameObject m_BGPanel_Prefab;
     public float m_CellSize = 1.1f;
@@ -13,16 +13,11 @@ public class BGPanel_Manager : MonoBehaviour, IInit
     {
         get
         {
-            Init();
+            if (m_List == null)
+            {
+                CreateBoard();
+            }
             return m_List;
-        }
-    }
-
-    public void Init()
-    {
-        if (m_List == null)
-        {
-            CreateBoard();
         }
     }
 

@@ -581,11 +581,7 @@ public class BlockCreate_Manager : MonoBehaviour, IInit
 
     private bool[] Bricks()
     {
-        if (MainSceneScript.mode != GameMode.Stage || Data_Manager.Instance.m_StageData.bricks == null)
-        {
-            return new bool[0];
-        }
-        return Data_Manager.Instance.m_StageData.bricks;
+        return MainSceneScript.mode == GameMode.Stage ? Data_Manager.Instance.m_StageData.bricks : new bool[0];
     }
 
     // A merge (or a bomb) at (x,y) wears the bush and the leaves of its four neighbours.

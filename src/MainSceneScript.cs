@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 // The start of "New_UI": the game state kept across scene loads, and the lobby or the game it opens in.
@@ -18,19 +17,10 @@ public class MainSceneScript : MonoBehaviour
     public Camera camGame;
     public Camera camUI;
 
-    // The game's data first (the board's tiles, which it colours, build on first use), then the blocks
-    // laid out from that data, then the buttons.
-    static readonly Type[] m_InitOrder = { typeof(Data_Manager), typeof(BlockCreate_Manager), typeof(Button_Manager) };
-
     void Awake()
     {
         Instance = this;
         isGameStarted = false;
-
-        if (PlayerData.instance == null)
-        {
-            PlayerData.Load();
-        }
     }
 
     void Start()
@@ -42,17 +32,11 @@ public class MainSceneScript : MonoBehaviour
                 Data_Manager.Instance.LoadStageData();
             }
 
-            MonoBehaviour[] behaviours = FindObjectsOfType<MonoBehaviour>();
-            foreach (Type type in m_InitOrder)
-            {
-                foreach (MonoBehaviour behaviour in behaviours)
-                {
-                    if (behaviour.GetType() == type && behaviour is IInit)
-                    {
-                        ((IInit)behaviour).Init();
-                    }
-                }
-            }
+            // The game's data first (the board's tiles, which it colours, build on first use), then the
+            // blocks laid out from that data, then the buttons.
+            Data_Manager.Instance.Init();
+            Data_Manager.Instance.m_BlockCreate_Manager.Init();
+            Data_Manager.Instance.m_Button_Manager.Init();
 
             isGameStarted = true;
             playCount++;

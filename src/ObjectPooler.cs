@@ -6,14 +6,14 @@ public class ObjectPooler : MonoBehaviour
 {
     public GameObject[] m_Templates;
 
-    private static List<ObjectPool> s_Pools = new List<ObjectPool>();
+    private static List<ObjectPool> m_Pools = new List<ObjectPool>();
 
     private void Awake()
     {
-        s_Pools.Clear();
+        m_Pools.Clear();
         for (int i = 0; i < m_Templates.Length; i++)
         {
-            s_Pools.Add(new ObjectPool(m_Templates[i], this));
+            m_Pools.Add(new ObjectPool(m_Templates[i], this));
         }
     }
 
@@ -24,6 +24,6 @@ public class ObjectPooler : MonoBehaviour
 
     public static ObjectPool Get(int pool)
     {
-        return s_Pools[pool];
+        return m_Pools[pool];
     }
 }

@@ -12,10 +12,6 @@ public class Particle_Manager : MonoBehaviour
     // m_Effects is in PARTICLEEFFECT order; the last argument is kept for the callers' shape.
     public void PlayEffect(PARTICLEEFFECT effect, Vector3 position, Quaternion rotation, Transform parent, bool option = false)
     {
-        if ((int)effect >= m_Effects.Length)
-        {
-            return;
-        }
         GameObject go = Instantiate(m_Effects[(int)effect], position, rotation, parent);
         go.SetActive(true);
         StartCoroutine(DestroyLater(go, m_EffectTime));

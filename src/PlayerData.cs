@@ -6,7 +6,7 @@ using UnityEngine;
 [Serializable]
 public class PlayerData
 {
-    public const string SAVE_KEY = "PLAYER_DATA";
+    const string SAVE_KEY = "PLAYER_DATA";
 
     private static PlayerData m_Instance;
 
@@ -17,7 +17,8 @@ public class PlayerData
         {
             if (m_Instance == null)
             {
-                Load();
+                string json = PlayerPrefs.GetString(SAVE_KEY, string.Empty);
+                m_Instance = string.IsNullOrEmpty(json) ? new PlayerData() : JsonUtility.FromJson<PlayerData>(json);
             }
             return m_Instance;
         }
@@ -53,20 +54,6 @@ public class PlayerData
             coin = value;
             Save();
         }
-    }
-
-    public static PlayerData Load()
-    {
-        string json = PlayerPrefs.GetString(SAVE_KEY, string.Empty);
-        if (string.IsNullOrEmpty(json))
-        {
-            m_Instance = new PlayerData();
-        }
-        else
-        {
-            m_Instance = JsonUtility.FromJson<PlayerData>(json);
-        }
-        return m_Instance;
     }
 
     public void Save()

@@ -14,7 +14,6 @@ public class Sound_Manager : MonoBehaviour
     SOUND_SET m_DanceSet;
     bool[] m_IsHeard = new bool[12];
     int m_BoardMask;
-    Dictionary<string, AudioClip> m_Clips = new Dictionary<string, AudioClip>();
 
     void Awake()
     {
@@ -48,12 +47,7 @@ public class Sound_Manager : MonoBehaviour
 
         for (int i = 0; i < m_AudioList.Count; i++)
         {
-            string name = set + "_" + (2 << i);
-            if (!m_Clips.ContainsKey(name))
-            {
-                m_Clips[name] = new AudioClip { name = name };
-            }
-            m_AudioList[i].clip = m_Clips[name];
+            m_AudioList[i].clip = new AudioClip { name = set + "_" + (2 << i) };
         }
 
         if (isPlaying)

@@ -15,7 +15,6 @@ public class StageData
     public int clearStar3;
     public int creationLimit;
     public int[] creationLimitTable = new int[0];
-    public int musicNumber;
     public string tutorialPrefabName;
     public List<CellData> stages = new List<CellData>();
     public List<TileData> tiles = new List<TileData>();

@@ -5,24 +5,11 @@ using UnityEngine.SceneManagement;
 // Loads the main scene "New_UI"; the game state is kept in MainSceneScript's statics.
 public class UILoader : MonoBehaviour
 {
-    static UILoader _instance;
-
-    // Made on first use when no scene holds one.
-    public static UILoader instance
-    {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = new GameObject("UILoader").AddComponent<UILoader>();
-            }
-            return _instance;
-        }
-    }
+    public static UILoader instance;
 
     void Awake()
     {
-        _instance = this;
+        instance = this;
     }
 
     public void Init()

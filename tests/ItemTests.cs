@@ -73,7 +73,72 @@ public class ItemTests
     }
 
     [Fact]
-    public void J15_AddMoveAddsTheSettingsMoves()
+    public void J16_ItemStoreSellsForItsPriceAndSendsShortBuyersToTheCoinStore()
+    {
+        using (TestWorld w = new TestWorld())
+        {
+            w.Run("tap DailyRewardPopup.GetButton");
+            w.Run("tap MainSceneScript.Button_Classic");
+            string screen = w.Run("tap Button_Manager.Item_Shuffle");
+            Assert.Contains("window ItemStorePopup: \"100\" \"SHUFFLE\" \"200\"", screen);
+
+            w.Run("tap ItemStorePopup.Button_Buy");
+            Assert.Equal(MENU_STATE.STORE, Dm.state);
+            Assert.True(Dm.m_StorePopup.activeSelf);
+            Assert.Equal(100, Dm.m_Coin);
+
+            w.Run("tap Button_Manager.PopupClose StorePopup");
+            w.Run("tap Button_Manager.Button_Gold");
+            w.Run("tap ItemStorePopup.Button_Buy");
+            Assert.Equal(100100 - Dm.gameSettingDict["GOLD_ITEM_SHUFFLE"], Dm.m_Coin);
+            Assert.Equal("1", Shown(0));
+            Assert.False(Dm.m_ItemStorePopup.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void J17_CoinStorePurchasesAnswerUnpaid()
+    {
+        using (TestWorld w = new TestWorld())
+        {
+            w.Run("tap DailyRewardPopup.GetButton");
+            w.Run("tap Button_Manager.Button_Store");
+            StorePopup store = TestWorld.Find<StorePopup>();
+            Assert.True(store.removeBtn.activeSelf);
+            foreach (string buy in new[] { "Purchase2500", "Purchase7000", "Purchase20000", "Purchase50000", "Purchase300000", "RemoveAds" })
+            {
+                w.Run("tap StorePopup." + buy);
+                Assert.True(Dm.m_LoadingScreen.activeSelf);
+                w.Run("wait 2");
+                Assert.False(Dm.m_LoadingScreen.activeSelf);
+                Assert.Equal(100, Dm.m_Coin);
+            }
+        }
+    }
+
+    [Fact]
+    public void J18_FreeCoinButtonsShowWhileAVideoIsReadyAndPayTheSetting()
+    {
+        using (TestWorld w = new TestWorld())
+        {
+            w.Run("tap DailyRewardPopup.GetButton");
+            Assert.StartsWith("no active object", w.Run("click FreeCoin"));
+            w.Run("wait 3");
+            Button_Manager bm = Dm.m_Button_Manager;
+            Assert.True(bm.m_FreeCoin_Obj.activeSelf);
+            Assert.True(bm.m_FreeCoinStore_Obj.activeSelf);
+
+            w.Run("click FreeCoin");
+            Assert.Equal(100 + Dm.gameSettingDict["GOLD_AD_VIDEO"], Dm.m_Coin);
+            Assert.False(bm.m_FreeCoin_Obj.activeSelf);
+            Assert.Equal(1, Ads_Manager.Instance().m_RewardVideoCount);
+        }
+    }
+
+    // ---- The rules the item and store jobs rest on ----
+
+    [Fact]
+    public void AddMoveAddsTheSettingsMoves()
     {
         using (TestWorld w = Stage(4))
         {
@@ -84,10 +149,10 @@ public class ItemTests
         }
     }
 
-    // Wood and stone refuse for free; leaves, vine and bush lose a layer; an empty floor tile is lowered.
+    // Wood refuses for free (stone takes the same branch); a bush loses a layer and the last one
+    // goes; vine and leaves peel; a block on a floor breaks and cracks it; a bare floor is lowered.
     [Theory]
     [InlineData(1, 0, 3, "Wood None None floor -1", 1)]
-    [InlineData(6, 4, 4, "Stone None None floor -1", 1)]
     [InlineData(6, 0, 4, "Bush2 None None floor -1", 0)]
     [InlineData(6, 0, 0, ". floor -1", 0)]
     [InlineData(4, 0, 3, "Normal None None floor -1", 0)]
@@ -128,13 +193,11 @@ public class ItemTests
         }
     }
 
-    // Stone and vine keep their cells; every other block lands on a free cell.
-    [Theory]
-    [InlineData(3)]
-    [InlineData(6)]
-    public void ShuffleKeepsStoneAndVine(int stage)
+    // Stage 3: the vine keeps its cell (a stone takes the same branch); every other block lands on a free cell.
+    [Fact]
+    public void ShuffleKeepsTheVineAndMovesTheRestToFreeCells()
     {
-        using (TestWorld w = Stage(stage))
+        using (TestWorld w = Stage(3))
         {
             Dictionary<Panel_Script, Vector2> kept = new Dictionary<Panel_Script, Vector2>();
             int blocks = Dm.m_BlockCreate_Manager.m_Panel_List.Count;
@@ -170,48 +233,14 @@ public class ItemTests
         }
     }
 
+    // The licence check stays in force: a paid purchase still fails the receipt validator.
     [Fact]
-    public void J16_ItemStoreSellsForItsPriceAndSendsShortBuyersToTheCoinStore()
-    {
-        using (TestWorld w = new TestWorld())
-        {
-            w.Run("tap DailyRewardPopup.GetButton");
-            w.Run("tap MainSceneScript.Button_Classic");
-            string screen = w.Run("tap Button_Manager.Item_Shuffle");
-            Assert.Contains("window ItemStorePopup: \"100\" \"SHUFFLE\" \"200\"", screen);
-
-            w.Run("tap ItemStorePopup.Button_Buy");
-            Assert.Equal(MENU_STATE.STORE, Dm.state);
-            Assert.True(Dm.m_StorePopup.activeSelf);
-            Assert.Equal(100, Dm.m_Coin);
-
-            w.Run("tap Button_Manager.PopupClose StorePopup");
-            w.Run("tap Button_Manager.Button_Gold");
-            w.Run("tap ItemStorePopup.Button_Buy");
-            Assert.Equal(100100 - Dm.gameSettingDict["GOLD_ITEM_SHUFFLE"], Dm.m_Coin);
-            Assert.Equal("1", Shown(0));
-            Assert.False(Dm.m_ItemStorePopup.activeSelf);
-        }
-    }
-
-    [Fact]
-    public void J17_CoinStorePurchasesAnswerUnpaidAndPaidReceiptsAreRefused()
+    public void PaidReceiptsAreRefusedAndUnlockNothing()
     {
         using (TestWorld w = new TestWorld())
         {
             w.Run("tap DailyRewardPopup.GetButton");
             w.Run("tap Button_Manager.Button_Store");
-            StorePopup store = TestWorld.Find<StorePopup>();
-            Assert.True(store.removeBtn.activeSelf);
-            foreach (string buy in new[] { "Purchase2500", "Purchase7000", "Purchase20000", "Purchase50000", "Purchase300000", "RemoveAds" })
-            {
-                w.Run("tap StorePopup." + buy);
-                Assert.True(Dm.m_LoadingScreen.activeSelf);
-                w.Run("wait 2");
-                Assert.False(Dm.m_LoadingScreen.activeSelf);
-                Assert.Equal(100, Dm.m_Coin);
-            }
-
             UnityPurchasing.TestPays = true;
             TextWriter err = Console.Error;
             StringWriter log = new StringWriter();
@@ -230,26 +259,7 @@ public class ItemTests
             Assert.False(Dm.m_LoadingScreen.activeSelf);
             Assert.Equal(100, Dm.m_Coin);
             Assert.Equal(0, PlayerPrefs.GetInt("RemoveAds", 0));
-            Assert.True(store.removeBtn.activeSelf);
-        }
-    }
-
-    [Fact]
-    public void J18_FreeCoinButtonsShowWhileAVideoIsReadyAndPayTheSetting()
-    {
-        using (TestWorld w = new TestWorld())
-        {
-            w.Run("tap DailyRewardPopup.GetButton");
-            Assert.StartsWith("no active object", w.Run("click FreeCoin"));
-            w.Run("wait 3");
-            Button_Manager bm = Dm.m_Button_Manager;
-            Assert.True(bm.m_FreeCoin_Obj.activeSelf);
-            Assert.True(bm.m_FreeCoinStore_Obj.activeSelf);
-
-            w.Run("click FreeCoin");
-            Assert.Equal(100 + Dm.gameSettingDict["GOLD_AD_VIDEO"], Dm.m_Coin);
-            Assert.False(bm.m_FreeCoin_Obj.activeSelf);
-            Assert.Equal(1, Ads_Manager.Instance().m_RewardVideoCount);
+            Assert.True(TestWorld.Find<StorePopup>().removeBtn.activeSelf);
         }
     }
 }

@@ -210,7 +210,8 @@ public class LobbyTests
             PlayerData.instance.dailyRewardTime = 6;
             PlayerData.instance.lastDailyRewardDate = DaysAgo(1);
             PlayerData.instance.Save();
-            Assert.Contains("\"Day 6\" \"600\"", Relaunch(world));
+            Assert.Contains("window DailyRewardPopup", Relaunch(world));
+            Assert.Equal("Today", TestWorld.Find<DailyRewardPopup>().dailyItems[6].title.text);
             world.Run("tap DailyRewardPopup.GetButton");
             Assert.Equal(100 + 700, Dm.m_Coin);
             Assert.Equal(0, PlayerData.instance.dailyRewardTime);
@@ -249,16 +250,16 @@ public class LobbyTests
     {
         using (TestWorld world = new TestWorld())
         {
-            // A player who made 4096 three times and 2048 once.
-            PlayerPrefs.SetInt("GetNum_Cell_4096", 3);
-            PlayerPrefs.SetInt("GetNum_Cell_2048", 1);
+            // A player who made 4096 twice, 2048 four times, ... 8 1024 times: all past their table.
+            for (int i = 2; i < 12; i++)
+            {
+                PlayerPrefs.SetInt("GetNum_Cell_" + (2 << i), 2 << (11 - i));
+            }
             Relaunch(world);
             world.Run("tap DailyRewardPopup.GetButton");
             Assert.Contains("window StatsPopup", world.Run("tap Button_Manager.Button_Stats"));
             StatsPopup stats = TestWorld.Find<StatsPopup>();
-            Assert.Equal("50%", stats.CellCountTexts[10].text);
-            Assert.Equal("100%", stats.CellCountTexts[11].text);
-            Assert.False(stats.CellObjects[9].gameObject.activeSelf);
+            Assert.All(stats.CellCountTexts.Skip(2), t => Assert.Equal("100%", t.text));
         }
     }
 

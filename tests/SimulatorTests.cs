@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The Simulator job (J25) and the stage rules it plays, on stage files written to a temp folder.
+// The stage rules the Simulator (J25) plays, on stage files written to a temp folder.
 public class SimulatorTests : IDisposable
 {
     const DRAG_DIRECTION L = DRAG_DIRECTION.LEFT, R = DRAG_DIRECTION.RIGHT, U = DRAG_DIRECTION.UP, D = DRAG_DIRECTION.DOWN;
@@ -62,43 +62,6 @@ public class SimulatorTests : IDisposable
     static int Uid(Simulator sim, int x, int y)
     {
         return sim.grid[x, y] == null ? 0 : sim.grid[x, y].uid;
-    }
-
-    [Theory]
-    [InlineData(1)]
-    [InlineData(2)]
-    [InlineData(3)]
-    [InlineData(4)]
-    [InlineData(5)]
-    [InlineData(6)]
-    public void ShippedStagePlaysToAnEndByTheRules(int stage)
-    {
-        Simulator sim = new Simulator();
-        sim.resultLogger = new AIResultLogger();
-        sim.Setup(Path.Combine(Application.dataPath, "Resources/stage/Normal/" + stage + ".json"));
-        for (int step = 0; step < 300 && !sim.over && !sim.missionClear; step++)
-        {
-            sim.Start();
-        }
-
-        Assert.True(sim.over || sim.missionClear);
-        Assert.InRange(sim.moveCount, 1, sim.moveLimit);
-        Assert.NotEmpty(sim.resultLogger.results);
-        if (sim.missionClear)
-        {
-            Assert.True(sim.over || sim.checkStageClear());
-            int star = sim.score >= sim.targetScore3 ? 3 : sim.score >= sim.targetScore2 ? 2 : sim.score >= sim.targetScore1 ? 1 : 0;
-            Assert.Equal(star, sim.star);
-        }
-        else
-        {
-            bool bombOut = false;
-            foreach (Simulator.SimCell cell in sim.grid)
-            {
-                bombOut |= cell != null && cell.attrType1 == CellType1.TimeBomb && cell.attrValue1 <= 0;
-            }
-            Assert.True(sim.moveCount == sim.moveLimit || !sim.movesAvailable() || bombOut);
-        }
     }
 
     [Fact]

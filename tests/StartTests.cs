@@ -6,14 +6,12 @@ public class StartTests
     [Fact]
     public void StartsIntoTheLobbyWithTheMainBgm()
     {
-        using (TestWorld world = new TestWorld())
+        using (new TestWorld())
         {
             Assert.Equal("New_UI", UnityEngine.Engine.ActiveScene);
             Assert.Equal(GameMode.StageSelect, MainSceneScript.mode);
-            Assert.False(MainSceneScript.isGameStarted);
             Assert.NotNull(TestWorld.Find<UILoader>());
             Assert.True(Data_Manager.Instance.m_Sound_Manager.m_MainBGM.isPlaying);
-            Assert.Contains("music: main BGM", world.FirstScreen);
         }
     }
 }

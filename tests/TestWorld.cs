@@ -24,7 +24,7 @@ public sealed class TestWorld : IDisposable
     // A host command line (swipe, tap, click, wait, show, simulate); returns the screen after it.
     public string Run(string command)
     {
-        return World.Run(command);
+        return Commands.Run(command);
     }
 
     // The scene's component of that type (inactive objects too).

@@ -9,9 +9,8 @@ public class Ads_Manager
     public Action OnRewardVideoSucess;
     public Action OnInterstitialAdClose;
 
-    // For tests: how many ads were shown.
+    // For tests: how many reward videos were shown.
     public int m_RewardVideoCount;
-    public int m_InterstitialCount;
 
     static Ads_Manager()
     {
@@ -45,7 +44,6 @@ public class Ads_Manager
 
     public void showResultAds()
     {
-        m_InterstitialCount++;
         OnInterstitialAdClose?.Invoke();
     }
 

@@ -19,8 +19,6 @@ namespace EnhancedUI.EnhancedScroller
 
         public CellViewSnappedDelegate scrollerSnapped;
 
-        public int StartDataIndex { get; private set; }
-
         readonly List<EnhancedScrollerCellView> m_CellViews = new List<EnhancedScrollerCellView>();
         int m_JumpIndex = -1;
         float m_JumpTimeLeft;
@@ -47,16 +45,14 @@ namespace EnhancedUI.EnhancedScroller
                 EnhancedScrollerCellView cellView = Delegate.GetCellView(this, i, i);
                 if (cellView != null)
                 {
-                    cellView.dataIndex = i;
-                    cellView.cellIndex = i;
                     cellView.transform.SetParent(transform);
                 }
                 m_CellViews.Add(cellView);
             }
         }
 
-        // The jump ends after tweenTime seconds of frames (at once when immediate): the index is set,
-        // then jumpComplete and scrollerSnapped are called.
+        // The jump ends after tweenTime seconds of frames (at once when immediate): jumpComplete,
+        // then scrollerSnapped are called.
         public void JumpToDataIndex(int dataIndex, float scrollerOffset = 0, float cellOffset = 0, bool useSpacing = true,
             TweenType tweenType = TweenType.immediate, float tweenTime = 0, Action jumpComplete = null)
         {
@@ -87,7 +83,6 @@ namespace EnhancedUI.EnhancedScroller
             Action complete = m_JumpComplete;
             m_JumpIndex = -1;
             m_JumpComplete = null;
-            StartDataIndex = index;
             complete?.Invoke();
             EnhancedScrollerCellView cellView = index >= 0 && index < m_CellViews.Count ? m_CellViews[index] : null;
             scrollerSnapped?.Invoke(this, index, index, cellView);

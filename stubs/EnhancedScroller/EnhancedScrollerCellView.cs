@@ -5,7 +5,5 @@ namespace EnhancedUI.EnhancedScroller
 {
     public class EnhancedScrollerCellView : MonoBehaviour
     {
-        public int cellIndex;
-        public int dataIndex;
     }
 }

@@ -7,14 +7,14 @@ namespace Lean.Localization
 {
     public class LeanLocalization : MonoBehaviour
     {
-        public const string PhraseFile = "Localization/English";
+        const string PhraseFile = "Localization/English";
 
         static Dictionary<string, string> s_Phrases;
 
         // A key with no phrase answers the key itself.
         public static LeanTranslation GetTranslation(string translationName)
         {
-            return new LeanTranslation(translationName, GetTranslationText(translationName));
+            return new LeanTranslation(GetTranslationText(translationName));
         }
 
         public static string GetTranslationText(string translationName)

@@ -3,12 +3,10 @@ namespace Lean.Localization
 {
     public class LeanTranslation
     {
-        public readonly string Name;
         public readonly string Text;
 
-        public LeanTranslation(string name, string text)
+        public LeanTranslation(string text)
         {
-            Name = name;
             Text = text;
         }
     }

@@ -46,30 +46,12 @@ public class LTDescr
     {
         m_Passed += deltaTime;
         float t = m_Passed >= m_Time - 0.0001f ? 1f : m_Passed / m_Time;
-        float e = Ease(m_Ease, t);
+        float e = m_Ease != LeanTweenType.easeInOutQuad ? t : t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
         if (m_HasTarget)
         {
-            m_Target.transform.position = new Vector3(
-                m_MoveFrom.x + (m_MoveTo.x - m_MoveFrom.x) * e,
-                m_MoveFrom.y + (m_MoveTo.y - m_MoveFrom.y) * e,
-                m_MoveFrom.z + (m_MoveTo.z - m_MoveFrom.z) * e);
+            m_Target.transform.position = m_MoveFrom + (m_MoveTo - m_MoveFrom) * e;
         }
         m_OnUpdate?.Invoke(m_From + (m_To - m_From) * e);
         return t >= 1f;
-    }
-
-    static float Ease(LeanTweenType type, float t)
-    {
-        switch (type)
-        {
-            case LeanTweenType.easeInQuad:
-                return t * t;
-            case LeanTweenType.easeOutQuad:
-                return t * (2f - t);
-            case LeanTweenType.easeInOutQuad:
-                return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-            default:
-                return t;
-        }
     }
 }

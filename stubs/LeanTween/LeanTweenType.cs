@@ -1,9 +1,6 @@
 // Stand-in for LeanTween's easing names (LeanTweenType): the curves the stand-in applies.
 public enum LeanTweenType
 {
-    notUsed,
     linear,
-    easeOutQuad,
-    easeInQuad,
     easeInOutQuad
 }

@@ -35,11 +35,6 @@ public class Loom : MonoBehaviour
         return task;
     }
 
-    public static void QueueOnMainThread(Action action)
-    {
-        QueueOnMainThread(action, 0f);
-    }
-
     // The action runs on the first frame at least `time` seconds later.
     public static void QueueOnMainThread(Action action, float time)
     {

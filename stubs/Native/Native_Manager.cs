@@ -1,6 +1,5 @@
 // Stand-in for the project's Play Games wrapper (Native_Manager): never signed in; cloud saves fail, reports are dropped.
 using System;
-using System.Collections.Generic;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
 
@@ -8,19 +7,12 @@ public class Native_Manager
 {
     static Native_Manager s_Instance;
 
-    // For tests: one line per PurchaseLog call.
-    public static readonly List<string> s_PurchaseLogs = new List<string>();
-
     public Action OnSaveWorkFail;
     public Action<byte[], ISavedGameMetadata> OnSaveWorkSuccess;
 
     static Native_Manager()
     {
-        Engine.OnReset += () =>
-        {
-            s_Instance = null;
-            s_PurchaseLogs.Clear();
-        };
+        Engine.OnReset += () => s_Instance = null;
     }
 
     public static Native_Manager Instance
@@ -73,6 +65,5 @@ public class Native_Manager
 
     public static void PurchaseLog(string productID, string productName, string category, int quantity, double amount, string currency, string transactionID)
     {
-        s_PurchaseLogs.Add(productID + " " + productName + " " + category + " " + quantity + " " + amount + " " + currency + " " + transactionID);
     }
 }

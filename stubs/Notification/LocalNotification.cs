@@ -6,7 +6,6 @@ public class LocalNotification
 {
     public enum NotificationExecuteMode
     {
-        Inexact = 0,
         Exact = 1
     }
 
@@ -18,8 +17,8 @@ public class LocalNotification
         Engine.OnReset += () => s_Calls.Clear();
     }
 
-    public static int SendNotification(int id, long delay, string title, string message, Color32 bgColor, bool sound = true,
-        bool vibrate = true, bool lights = true, string bigIcon = "", NotificationExecuteMode executeMode = NotificationExecuteMode.Inexact)
+    public static int SendNotification(int id, long delay, string title, string message, Color32 bgColor, bool sound,
+        bool vibrate, bool lights, string bigIcon, NotificationExecuteMode executeMode)
     {
         s_Calls.Add("Send " + id + " " + delay + " " + title + ": " + message);
         return id;

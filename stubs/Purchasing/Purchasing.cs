@@ -13,23 +13,16 @@ namespace UnityEngine.Purchasing
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ProductUnavailable,
-        UserCancelled,
-        PaymentDeclined,
-        Unknown
+        UserCancelled
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public interface IPurchasingModule
@@ -58,7 +51,6 @@ namespace UnityEngine.Purchasing
 
     public interface IStoreListener
     {
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
@@ -115,22 +107,21 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs = null)
         {
-            m_Products.Add(new ProductDefinition(id, id, type));
+            m_Products.Add(new ProductDefinition(id));
             return this;
         }
     }
 
+    // The stand-in store knows each product by the one id the builder added.
     public class ProductDefinition
     {
         public string id { get; private set; }
         public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
 
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.storeSpecificId = storeSpecificId;
-            this.type = type;
+            storeSpecificId = id;
         }
     }
 
@@ -148,8 +139,6 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata { get; private set; } = new ProductMetadata();
         public bool availableToPurchase { get; private set; } = true;
         public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
 
         internal Product(ProductDefinition definition)
         {
@@ -159,21 +148,21 @@ namespace UnityEngine.Purchasing
 
     public class ProductCollection
     {
-        public Product[] all { get; private set; }
+        readonly Product[] m_All;
 
         internal ProductCollection(Product[] all)
         {
-            this.all = all;
+            m_All = all;
         }
 
         public Product WithID(string id)
         {
-            return Array.Find(all, p => p.definition.id == id);
+            return Array.Find(m_All, p => p.definition.id == id);
         }
 
         public Product WithStoreSpecificID(string id)
         {
-            return Array.Find(all, p => p.definition.storeSpecificId == id);
+            return Array.Find(m_All, p => p.definition.storeSpecificId == id);
         }
     }
 
@@ -226,15 +215,14 @@ namespace UnityEngine.Purchasing
             {
                 if (pays)
                 {
-                    product.transactionID = "test." + (++m_Transactions);
-                    product.receipt = "{\"Store\":\"test\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"\"}";
+                    product.receipt = "{\"Store\":\"test\",\"TransactionID\":\"test." + (++m_Transactions) + "\",\"Payload\":\"\"}";
                     m_Listener.ProcessPurchase(new PurchaseEventArgs(product));
                 }
                 else
                 {
                     m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled);
                 }
-            });
+            }, 0f);
         }
 
         public T GetExtension<T>() where T : IStoreExtension

@@ -7,13 +7,13 @@ namespace UnityEngine
     // Triggers are recorded and change nothing; animation events never fire.
     public class Animator : Behaviour
     {
-        public const string EndState = "End";
+        const string EndState = "End";
 
         static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
 
         public readonly List<string> Triggers = new List<string>();
 
-        public string CurrentState { get; private set; } = EndState;
+        string m_State = EndState;
 
         [SerializeField]
         RuntimeAnimatorController m_Controller;
@@ -38,17 +38,17 @@ namespace UnityEngine
 
         public void Play(string stateName)
         {
-            CurrentState = stateName;
+            m_State = stateName;
         }
 
         public void Play(int stateNameHash)
         {
-            CurrentState = s_Names.TryGetValue(stateNameHash, out string name) ? name : stateNameHash.ToString();
+            m_State = s_Names.TryGetValue(stateNameHash, out string name) ? name : stateNameHash.ToString();
         }
 
         public void Rebind()
         {
-            CurrentState = EndState;
+            m_State = EndState;
         }
 
         public void StopPlayback()
@@ -62,7 +62,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(CurrentState);
+            return new AnimatorStateInfo(m_State);
         }
     }
 }

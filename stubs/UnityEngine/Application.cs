@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): plain, deterministic, no rendering.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -9,17 +8,9 @@ namespace UnityEngine
     {
         static string s_PersistentDataPath = Path.Combine(AppContext.BaseDirectory, "save");
 
-        static Application()
-        {
-            Engine.OnReset += () => { OpenedURLs.Clear(); targetFrameRate = -1; };
-        }
-
-        // URLs the game asked to open (nothing is opened).
-        public static readonly List<string> OpenedURLs = new List<string>();
-
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static string identifier { get { return "com.example.puzzle"; } }
-        public static int targetFrameRate { get; set; } = -1;
+        public static int targetFrameRate { get; set; }
 
         // The host and the tests set it (a fresh folder per world); the folder is made on read.
         public static string persistentDataPath
@@ -35,9 +26,9 @@ namespace UnityEngine
         public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Assets"); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
+        // Nothing is opened.
         public static void OpenURL(string url)
         {
-            OpenedURLs.Add(url);
         }
 
         public static void CancelQuit()

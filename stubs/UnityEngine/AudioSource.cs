@@ -23,8 +23,6 @@ namespace UnityEngine
         [SerializeField]
         bool m_Loop;
         [SerializeField]
-        bool m_Mute;
-        [SerializeField]
         AudioMixerGroup m_Output;
 
         bool m_Playing;
@@ -34,7 +32,6 @@ namespace UnityEngine
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
         public AudioMixerGroup outputAudioMixerGroup { get { return m_Output; } set { m_Output = value; } }
 
         public bool isPlaying
@@ -86,11 +83,6 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip)
         {
             OneShots.Add(clip);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            PlayOneShot(clip);
         }
     }
 }

@@ -1,17 +1,12 @@
 // Stand-in for the Unity engine (UnityEngine): plain, deterministic, no rendering.
 namespace UnityEngine
 {
-    // Orthographic and linear: the view is 2 * orthographicSize high around transform.position,
+    // Orthographic and linear: the view is 2 * m_OrthographicSize high around transform.position,
     // as wide as Screen's aspect makes it.
     public class Camera : Behaviour
     {
         [SerializeField]
-        bool m_Orthographic = true;
-        [SerializeField]
         float m_OrthographicSize = 5f;
-
-        public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
-        public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
 
         // The first enabled camera in the world (there are no tags).
         public static Camera main
@@ -29,8 +24,8 @@ namespace UnityEngine
             }
         }
 
-        float HalfHeight { get { return orthographicSize; } }
-        float HalfWidth { get { return orthographicSize * Screen.width / Screen.height; } }
+        float HalfHeight { get { return m_OrthographicSize; } }
+        float HalfWidth { get { return m_OrthographicSize * Screen.width / Screen.height; } }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {

@@ -6,11 +6,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public class ContextMenuAttribute : Attribute
     {
-        public readonly string menuItem;
-
         public ContextMenuAttribute(string itemName)
         {
-            menuItem = itemName;
         }
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public Object target;
             public double due;
             public long frame;
         }
@@ -45,9 +44,6 @@ namespace UnityEngine
         public static event Action OnReset;
 
         public static string ActiveScene { get { return s_ActiveScene; } }
-
-        // True while a scene builder runs (Awake/OnEnable wait until it is done).
-        public static bool IsBuilding { get { return s_Building; } }
 
         public static void RegisterScene(string name, Action build)
         {
@@ -341,7 +337,7 @@ namespace UnityEngine
             }
             if (!go.activeInHierarchy && b is MonoBehaviour mb && mb.m_Running > 0)
             {
-                StopCoroutines(mb, null, null);
+                StopCoroutines(mb, null);
             }
         }
 
@@ -356,17 +352,13 @@ namespace UnityEngine
 
         // ---- destruction ----
 
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(Object obj)
         {
             if (obj == null)
             {
                 return;
             }
-            if (delay > 0f)
-            {
-                s_Timers.Add(new Timer { target = obj, due = s_Time + delay, frame = s_Frame + 1 });
-            }
-            else if (s_InFrame)
+            if (s_InFrame)
             {
                 if (!s_PendingDestroy.Contains(obj))
                 {
@@ -473,7 +465,7 @@ namespace UnityEngine
             }
             if (c is MonoBehaviour mb)
             {
-                StopCoroutines(mb, null, null);
+                StopCoroutines(mb, null);
                 s_Timers.RemoveAll(t => t.owner == mb);
             }
         }
@@ -519,14 +511,12 @@ namespace UnityEngine
             return routine == null ? null : StartCoroutine(owner, routine, name);
         }
 
-        // Stops the owner's coroutines: all, those with that name, or that routine.
-        internal static void StopCoroutines(MonoBehaviour owner, string name, object routine)
+        // Stops the owner's coroutines: all, or those with that name.
+        internal static void StopCoroutines(MonoBehaviour owner, string name)
         {
             foreach (Coroutine c in s_Coroutines.ToArray())
             {
-                if (c.m_Owner == owner && !c.m_Done
-                    && (name == null || c.m_Name == name)
-                    && (routine == null || c == routine || c.m_Routine == routine))
+                if (c.m_Owner == owner && !c.m_Done && (name == null || c.m_Name == name))
                 {
                     End(c);
                     // a coroutine waiting on a stopped one goes on next frame
@@ -659,7 +649,7 @@ namespace UnityEngine
             }
         }
 
-        // ---- Invoke and delayed Destroy ----
+        // ---- Invoke ----
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
@@ -671,11 +661,6 @@ namespace UnityEngine
             s_Timers.Add(new Timer { owner = owner, method = method, due = s_Time + delay, frame = s_Frame + 1 });
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            s_Timers.RemoveAll(t => t.owner == owner && (method == null || t.method == method));
-        }
-
         static void RunTimers()
         {
             foreach (Timer t in s_Timers.ToArray())
@@ -684,14 +669,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (t.owner == null)
-                {
-                    Destroy(t.target, 0f);
-                }
-                else if (!t.owner.m_Destroyed)
-                {
-                    Call(t.owner, t.method);
-                }
+                Call(t.owner, t.method);
             }
         }
 

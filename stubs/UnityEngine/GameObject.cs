@@ -14,10 +14,6 @@ namespace UnityEngine
         internal bool m_DontDestroy;
         internal long m_Serial;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             m_Name = name;
@@ -187,22 +183,6 @@ namespace UnityEngine
                 }
             }
             return list.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (t.m_GameObject.activeInHierarchy)
-                {
-                    T c = t.m_GameObject.GetComponent<T>();
-                    if (c != null)
-                    {
-                        return c;
-                    }
-                }
-            }
-            return default(T);
         }
 
         // Calls every component method of that name (public or not); logs when nothing receives it.

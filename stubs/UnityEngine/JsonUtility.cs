@@ -22,17 +22,12 @@ namespace UnityEngine
 
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
             if (obj == null)
             {
                 return "";
             }
             MemoryStream stream = new MemoryStream();
-            JsonWriterOptions options = new JsonWriterOptions { Indented = prettyPrint, IndentSize = 4, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+            JsonWriterOptions options = new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
             using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, options))
             {
                 WriteObject(writer, obj, obj.GetType(), 0);
@@ -42,22 +37,17 @@ namespace UnityEngine
 
         public static T FromJson<T>(string json)
         {
-            return (T)FromJson(json, typeof(T));
-        }
-
-        public static object FromJson(string json, Type type)
-        {
             if (string.IsNullOrEmpty(json))
             {
-                return null;
+                return default(T);
             }
-            if (type.IsAbstract || typeof(Object).IsAssignableFrom(type))
+            if (typeof(T).IsAbstract || typeof(Object).IsAssignableFrom(typeof(T)))
             {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + ".'");
             }
-            object obj = Create(type);
+            object obj = Create(typeof(T));
             FromJsonOverwrite(json, obj);
-            return obj;
+            return (T)obj;
         }
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
@@ -102,7 +92,7 @@ namespace UnityEngine
                 List<FieldInfo> level = new List<FieldInfo>();
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsNotSerialized && CanSerialize(f.FieldType, false))
+                    if (Engine.IsSerialized(f) && CanSerialize(f.FieldType, false))
                     {
                         level.Add(f);
                     }

@@ -13,28 +13,9 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value) { return Engine.StartCoroutine(this, methodName, value, true); }
 
         // By name: only coroutines started by that name (as Unity).
-        public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName ?? "", null); }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            if (routine != null)
-            {
-                Engine.StopCoroutines(this, null, routine);
-            }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                Engine.StopCoroutines(this, null, routine);
-            }
-        }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null, null); }
+        public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName ?? ""); }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName ?? ""); }
     }
 }

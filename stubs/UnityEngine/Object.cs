@@ -21,12 +21,7 @@ namespace UnityEngine
         // In a frame: applied at the end of the frame; outside the loop: at once.
         public static void Destroy(Object obj)
         {
-            Engine.Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            Engine.Destroy(obj, t);
+            Engine.Destroy(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -78,30 +73,25 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, false, null, null);
+            return (T)Clone(original, null, null, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Clone(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Clone(original, parent, instantiateInWorldSpace, null, null);
+            return (T)Clone(original, parent, null, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Clone(original, null, false, position, rotation);
+            return (T)Clone(original, null, position, rotation);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return (T)Clone(original, parent, false, position, rotation);
+            return (T)Clone(original, parent, position, rotation);
         }
 
-        static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (original == null)
             {
@@ -128,7 +118,7 @@ namespace UnityEngine
                 }
                 if (parent != null)
                 {
-                    root.m_Transform.SetParent(parent, worldStays);
+                    root.m_Transform.SetParent(parent, false);
                 }
                 if (position.HasValue)
                 {
@@ -250,10 +240,6 @@ namespace UnityEngine
             }
             if (v is Array a)
             {
-                if (a.Rank != 1)
-                {
-                    return a.Clone();
-                }
                 Array b = Array.CreateInstance(t.GetElementType(), a.Length);
                 for (int i = 0; i < a.Length; i++)
                 {
@@ -269,15 +255,6 @@ namespace UnityEngine
                     list.Add(CopyValue(e, map, depth));
                 }
                 return list;
-            }
-            if (v is IDictionary d && t.GetConstructor(Type.EmptyTypes) != null)
-            {
-                var dict = (IDictionary)Activator.CreateInstance(t);
-                foreach (DictionaryEntry e in d)
-                {
-                    dict[CopyValue(e.Key, map, depth)] = CopyValue(e.Value, map, depth);
-                }
-                return dict;
             }
             if (depth < 10 && t.IsDefined(typeof(SerializableAttribute), false)
                 && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)

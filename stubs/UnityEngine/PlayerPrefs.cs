@@ -9,12 +9,11 @@ namespace UnityEngine
     // used and again whenever the path has changed; Engine.Reset drops the cache (the file stays).
     public static class PlayerPrefs
     {
-        public const string FileName = "PlayerPrefs.json";
+        const string FileName = "PlayerPrefs.json";
 
         class Store
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -47,7 +46,6 @@ namespace UnityEngine
         {
             Store store = Current();
             store.Ints.Remove(key);
-            store.Floats.Remove(key);
             store.Strings.Remove(key);
             return store;
         }
@@ -55,12 +53,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Clear(key).Ints[key] = value;
-            Write();
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Clear(key).Floats[key] = value;
             Write();
         }
 
@@ -75,33 +67,9 @@ namespace UnityEngine
             return Current().Ints.TryGetValue(key, out int v) ? v : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Current().Floats.TryGetValue(key, out float v) ? v : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Current().Strings.TryGetValue(key, out string v) ? v : defaultValue;
-        }
-
-        public static bool HasKey(string key)
-        {
-            Store store = Current();
-            return store.Ints.ContainsKey(key) || store.Floats.ContainsKey(key) || store.Strings.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Clear(key);
-            Write();
-        }
-
-        public static void DeleteAll()
-        {
-            Current();
-            s_Store = new Store();
-            Write();
         }
 
         public static void Save()

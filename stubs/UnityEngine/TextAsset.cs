@@ -3,11 +3,6 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        public TextAsset()
-        {
-            text = "";
-        }
-
         public TextAsset(string text)
         {
             this.text = text;

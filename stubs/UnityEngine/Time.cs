@@ -6,6 +6,5 @@ namespace UnityEngine
         // Seconds since the world began: frames run * Engine.FrameTime.
         public static float time { get { return (float)Engine.s_Time; } }
         public static float deltaTime { get { return Engine.FrameTime; } }
-        public static int frameCount { get { return (int)Engine.s_Frame; } }
     }
 }

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine (UnityEngine): plain, deterministic, no rendering.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     // World position = parent world position + parent world scale * local position (rotation does not move children).
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
@@ -44,12 +43,6 @@ namespace UnityEngine
         }
 
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Mul(m_Parent.lossyScale, m_LocalScale); } }
-
-        public Quaternion localRotation
-        {
-            get { return m_LocalRotation; }
-            set { m_LocalRotation = value; }
-        }
 
         public Quaternion rotation
         {
@@ -125,16 +118,6 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             return Div(position - this.position, lossyScale);
-        }
-
-        public Vector3 TransformPoint(Vector3 position)
-        {
-            return this.position + Mul(lossyScale, position);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_Children.ToArray().GetEnumerator();
         }
 
         static Vector3 Mul(Vector3 a, Vector3 b)

@@ -5,15 +5,6 @@ namespace UnityEngine.EventSystems
     {
         public BaseEventData(EventSystem eventSystem)
         {
-            this.eventSystem = eventSystem;
-        }
-
-        public EventSystem eventSystem { get; private set; }
-        public bool used { get; private set; }
-
-        public void Use()
-        {
-            used = true;
         }
     }
 }

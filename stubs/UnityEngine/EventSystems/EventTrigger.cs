@@ -4,9 +4,8 @@ using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    // Each pointer event the host sends calls the callbacks of the entries of its type.
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
-        IBeginDragHandler, IDragHandler, IEndDragHandler
+    // A pointer click the host sends calls the callbacks of the entries (PointerClick is the only type).
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler
     {
         public class TriggerEvent : UnityEvent<BaseEventData>
         {
@@ -22,22 +21,12 @@ namespace UnityEngine.EventSystems
 
         public List<Entry> triggers { get { return m_Delegates; } set { m_Delegates = value; } }
 
-        void Execute(EventTriggerType id, BaseEventData eventData)
+        public virtual void OnPointerClick(PointerEventData eventData)
         {
             foreach (Entry entry in m_Delegates.ToArray())
             {
-                if (entry.eventID == id)
-                {
-                    entry.callback.Invoke(eventData);
-                }
+                entry.callback.Invoke(eventData);
             }
         }
-
-        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
-        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
-        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
-        public virtual void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag, eventData); }
-        public virtual void OnDrag(PointerEventData eventData) { Execute(EventTriggerType.Drag, eventData); }
-        public virtual void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag, eventData); }
     }
 }

@@ -7,10 +7,7 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         Color m_Color = Color.white;
-        [SerializeField]
-        bool m_RaycastTarget = true;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
     }
 }
