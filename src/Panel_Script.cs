@@ -562,8 +562,8 @@ public class Panel_Script : MonoBehaviour
             Data_Manager.Instance.m_Particle_Manager.PlayEffect(PARTICLEEFFECT.BREAKVINE, thisTransform.position, Quaternion.identity, BlockCreate_Manager.m_EffectRoot, true);
         }
         // In Classic mode, making a 2048 opens the ending popup, with this tile given as its
-        // target. The tile doubles below, so it still holds the old number here.
-        if (m_BlockNum * 2 == 2048)
+        // target.
+        if (m_BlockNum == 2048)
         {
             if (MainSceneScript.mode == GameMode.Classic)
             {

@@ -30,8 +30,8 @@ public class Test_Script : MonoBehaviour
             Destroy(delObj);
         }
 
-        // Fills the grid row by row with 2, 4, 8 and so on (UpgradeBlock doubles num), stopping
-        // once the next value reaches the limit. A limit of 8 places 2 and 4.
+        // Fills the grid row by row with 1, 2, 4 and so on, stopping once the next value reaches
+        // the limit. A limit of 8 places 1, 2 and 4.
         int num = 1;
         for (int i=0; i<4; ++i)
         {
@@ -51,7 +51,7 @@ public class Test_Script : MonoBehaviour
                 m_BG_Creater_Manager.m_Panel_Array[i, j] = panel;
                 m_BG_Creater_Manager.m_Panel_List.Add(panel);
 
-                if (num * 2 >= blockLimit)
+                if (num >= blockLimit)
                 {
                     // Pushing i and j past 4 ends the outer loop as well.
                     i = 10;

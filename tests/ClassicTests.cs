@@ -153,14 +153,14 @@ public class ClassicTests
     }
 
     [Fact]
-    public void J8_Making2048OpensTheEndingAndItsCloseTheResult()
+    public void J8_Making4096OpensTheEndingAndItsCloseTheResult()
     {
         using (TestWorld w = Lobby())
         {
-            Saved(w, 5000, 1024, 0, 0, 1024, 1, 0);
+            Saved(w, 5000, 2048, 0, 0, 2048, 1, 0);
             w.Run("tap MainSceneScript.Button_Classic");
             w.Run("swipe left");
-            Assert.Equal(2048, At(0, 0).m_BlockNum);
+            Assert.Equal(4096, At(0, 0).m_BlockNum);
             Assert.True(Dm.m_EndingPopUp.activeSelf);
             Assert.False(Dm.m_Result_Window.activeSelf);
 

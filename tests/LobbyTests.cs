@@ -144,7 +144,7 @@ public class LobbyTests
             world.Run("tap Button_Manager.Button_MainMenu");
             Assert.Contains("window CollectionPopup: \"1/4\" \"Rising beat", world.Run("tap Button_Manager.Button_Music"));
             Assert.Contains("window CollectionPreviewPopup", world.Run("click MC_1_2"));
-            Assert.Contains("music: stems 2,4,8,16,32,64 (", world.Run("tap CollectionPreviewPopup.ButtonPreview"));
+            Assert.Contains("music: stems 2,4,8,16,32,64,128 (", world.Run("tap CollectionPreviewPopup.ButtonPreview"));
             Assert.Contains("music: main BGM", world.Run("tap CollectionPreviewPopup.Close"));
         }
     }

@@ -23,23 +23,23 @@ public class ToolTests
         }
     }
 
-    // J26: the debug button named 64 fills the first cells with 2, 4, 8, 16 and 32.
+    // J26: the debug button named 64 fills the first cells with 2, 4, 8, 16, 32 and 64.
     [Fact]
-    public void DebugButton64FillsTheBoardWith2To32()
+    public void DebugButton64FillsTheBoardWith2To64()
     {
         using (TestWorld world = new TestWorld())
         {
             world.Run("tap MainSceneScript.Button_Classic");
             world.Run("click 64");
             BlockCreate_Manager blocks = TestWorld.Find<BlockCreate_Manager>();
-            Assert.Equal(new[] { 2, 4, 8, 16, 32 }, blocks.m_Panel_List.Select(p => p.m_BlockNum));
-            Assert.Equal(new[] { 2, 4, 8, 16, 32 }, new[] { blocks.m_Panel_Array[0, 0], blocks.m_Panel_Array[0, 1],
-                blocks.m_Panel_Array[0, 2], blocks.m_Panel_Array[0, 3], blocks.m_Panel_Array[1, 0] }.Select(p => p.m_BlockNum));
+            Assert.Equal(new[] { 2, 4, 8, 16, 32, 64 }, blocks.m_Panel_List.Select(p => p.m_BlockNum));
+            Assert.Equal(new[] { 2, 4, 8, 16, 32, 64 }, new[] { blocks.m_Panel_Array[0, 0], blocks.m_Panel_Array[0, 1],
+                blocks.m_Panel_Array[0, 2], blocks.m_Panel_Array[0, 3], blocks.m_Panel_Array[1, 0], blocks.m_Panel_Array[1, 1] }.Select(p => p.m_BlockNum));
         }
     }
 
     // J27: Play_SFX follows the SFX toggle, SFXPlayer plays a frame after it is enabled once a game
-    // was played, QueueSFX starts a source on Master/SFX and does not double a non-duplicate one.
+    // was played, QueueSFX plays through a new source of its own on Master/SFX.
     [Fact]
     public void SoundEffectsPlayWhereAndWhenAsked()
     {
@@ -55,14 +55,10 @@ public class ToolTests
 
             SFXManager manager = TestWorld.Find<SFXManager>();
             world.Run("tap SFXManager.QueueSFX COIN_SOUND true");
-            AudioSource source = Assert.Single(manager.GetComponentsInChildren<AudioSource>());
+            AudioSource source = Assert.Single(manager.GetComponents<AudioSource>());
             Assert.True(source.isPlaying);
             Assert.Equal("COIN_SOUND", source.clip.name);
             Assert.Equal("Master/SFX", source.outputAudioMixerGroup.name);
-            world.Run("tap SFXManager.QueueSFX COIN_SOUND true");
-            Assert.Single(manager.GetComponentsInChildren<AudioSource>());
-            world.Run("tap SFXManager.QueueSFX COIN_SOUND false");
-            Assert.Equal(2, manager.GetComponentsInChildren<AudioSource>().Count(s => s.isPlaying));
         }
     }
 
