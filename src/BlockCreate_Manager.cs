@@ -185,15 +185,12 @@ public class BlockCreate_Manager : MonoBehaviour, IInit
     }
 
     // Simulator.mergeProcess: a bomb on either side removes both, one Reverse halves, else the
-    // value doubles. Panel_Script.MoveAndDeletePanel plays it with the mover's attrType1.
+    // value doubles. The mover takes the merge type, which Panel_Script.MoveAndDeletePanel plays.
     private void Merge(Panel_Script tile, Panel_Script next, int x, int y, int nx, int ny, DRAG_DIRECTION direction)
     {
         CellType1 mergeType = Simulator.MergeCellType(tile.attrType1, next.attrType1);
         int fruit = (tile.attrType1 == CellType1.Fruit ? 1 : 0) + (next.attrType1 == CellType1.Fruit ? 1 : 0);
-        if (mergeType == CellType1.Bomb || mergeType == CellType1.Reverse)
-        {
-            tile.attrType1 = mergeType;
-        }
+        tile.attrType1 = mergeType;
         // A fruit left on the mover is counted by Panel_Script when the merge completes.
         if (tile.attrType1 == CellType1.Fruit) fruit--;
         for (; fruit > 0; fruit--)

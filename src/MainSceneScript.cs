@@ -83,9 +83,10 @@ public class MainSceneScript : MonoBehaviour
         UILoader.OpenReloadLevel(false);
     }
 
-    // num is the stage as shown, from 1.
+    // num is the stage as shown, from 1: a shipped stage no higher than the highest open one.
     public void Button_Stage(int num)
     {
+        if (num < 1 || num > Data_Manager.MAX_STAGE || num - 1 > PlayerData.instance.lastOpenLevel) return;
         mode = GameMode.Stage;
         stageNum = num - 1;
         isDirectGame = true;

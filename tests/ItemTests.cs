@@ -8,10 +8,12 @@ using Xunit;
 // J15-J18: items, the item store, the coin store (billing stand-in) and free coins (ad stand-in).
 public class ItemTests
 {
-    // Stage N from the lobby with coins from the debug handler, mission popup closed.
+    // Stage N from the lobby, every stage open, with coins from the debug handler, mission popup
+    // closed.
     static TestWorld Stage(int stage)
     {
         TestWorld w = new TestWorld();
+        PlayerData.instance.lastOpenLevel = Data_Manager.MAX_STAGE - 1;
         w.Run("tap DailyRewardPopup.GetButton");
         w.Run("tap Button_Manager.Button_Gold");
         w.Run(stage == 0 ? "tap MainSceneScript.Button_Classic" : "tap MainSceneScript.Button_Stage " + stage);

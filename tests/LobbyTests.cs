@@ -318,6 +318,7 @@ public class LobbyTests
 
             // Stage 2's own music number is not its album: the album in use comes back.
             world.Run("tap Button_Manager.Button_MainMenu");
+            PlayerData.instance.lastOpenLevel = 1;
             world.Run("tap MainSceneScript.Button_Stage 2");
             world.Run("tap MissionStagePopup.Button_Close");
             world.Run("tap Button_Manager.Button_Music");

@@ -8,8 +8,10 @@ public class StageTests
     static readonly string[] ClearStage1 = { "left", "left", "right", "up", "right", "up" };
     static readonly string[] OutOfMovesStage1 = { "left", "left", "down", "left", "down", "left", "down" };
 
+    // Stage N from the lobby of a player who has opened every stage.
     static string Play(TestWorld w, int stage, params string[] swipes)
     {
+        PlayerData.instance.lastOpenLevel = Data_Manager.MAX_STAGE - 1;
         w.Run("tap MainSceneScript.Button_Stage " + stage);
         string screen = w.Run("tap MissionStagePopup.Button_Close");
         foreach (string s in swipes)
@@ -37,12 +39,28 @@ public class StageTests
         return int.Parse(Dm.m_TopInfo_Stage.stageMissionInfo.moveCnt.text);
     }
 
-    // J10: the file's size, blocks, obstacles, flags and bricks, the mission popup, targets and moves.
+    // J10: on a new save only stage 1 opens; once it is cleared stage 2 opens with the file's size,
+    // blocks, obstacles, flags and bricks, the mission popup, targets and moves.
     [Fact]
     public void StageFromTheLobbyLaysOutItsFileAndMission()
     {
         using (TestWorld w = new TestWorld())
         {
+            foreach (int stage in new[] { 0, 2, 7 })
+            {
+                w.Run("tap MainSceneScript.Button_Stage " + stage);
+                Assert.Equal(GameMode.StageSelect, MainSceneScript.mode);
+            }
+            w.Run("tap MainSceneScript.Button_Stage 1");
+            w.Run("tap MissionStagePopup.Button_Close");
+            foreach (string s in ClearStage1)
+            {
+                w.Run("swipe " + s);
+            }
+            w.Run("wait 10");
+            w.Run("tap ResultStagePopup.GotoMain");
+            w.Run("tap MainSceneScript.Button_Stage 7");
+            Assert.Equal(GameMode.StageSelect, MainSceneScript.mode);
             w.Run("tap MainSceneScript.Button_Stage 2");
             Assert.Equal(GameMode.Stage, MainSceneScript.mode);
             Assert.Equal(1, MainSceneScript.stageNum);
@@ -85,6 +103,18 @@ public class StageTests
             Assert.Equal(8, At(4, 1).timeBombCount);
             Assert.Equal(0, Dm.m_Score);
             Assert.Equal(19, MovesLeft());
+        }
+        // Stage 1's 4r onto a 4 halves to 2 (score 2); with both Reverse they double to 8, as in the
+        // Simulator, and the 8 goes to the Basic mission.
+        foreach (CellType1 other in new[] { CellType1.None, CellType1.Reverse })
+        {
+            using (TestWorld w = new TestWorld())
+            {
+                Play(w, 1);
+                At(3, 0).attrType1 = other;
+                w.Run("swipe down");
+                Assert.Equal(other == CellType1.None ? 2 : 8, Dm.m_Score);
+            }
         }
     }
 
