@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Lean.Localization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -14,6 +15,9 @@ namespace Host
     public sealed class MainSceneBuilder
     {
         public static readonly string[] DebugButtons = { "64", "128", "256", "2048" };
+
+        // The album the album list last reported to its caller (-1: none since the build).
+        public static int AlbumListReported;
 
         Transform m_Prefabs;
         Transform m_Popups;
@@ -31,6 +35,7 @@ namespace Host
         {
             World.Windows.Clear();
             World.MainBuilds++;
+            AlbumListReported = -1;
             new MainSceneBuilder().Make();
         }
 
@@ -276,7 +281,9 @@ namespace Host
             CollectionPopup collection = Window<CollectionPopup>("CollectionPopup");
             bm.m_MusicCollect_Obj = collection.gameObject;
             GameObject item = Kit.UI("CollectionItem", m_Prefabs);
-            item.AddComponent<CollectionItem>();
+            CollectionItem row = item.AddComponent<CollectionItem>();
+            row.viewReward = Kit.UI("viewReward", item.transform);
+            row.btnReward = Kit.Add<Button>("btnReward", row.viewReward.transform);
             collection.collectionPrefab = item;
             CollectionPreviewPopup preview = Window<CollectionPreviewPopup>("CollectionPreviewPopup");
             preview.pupopClose = Closer(preview.gameObject);
@@ -379,6 +386,9 @@ namespace Host
             list.albumImages = new Sprite[5];
             GameObject cell = Kit.UI("AlbumCell", m_Prefabs);
             list.prefab = cell.AddComponent<BoxMusicCellView>();
+            // The host plays the list's caller: it gives the titles and hears the album reported.
+            list.SetData(Array.ConvertAll(new[] { "MUSIC_03", "MUSIC_04", "MUSIC_05", "MUSIC_06", "MUSIC_07" }, LeanLocalization.GetTranslationText), list.albumImages);
+            list.onSelected = album => AlbumListReported = album;
         }
 
         // The 2048 ending character (EndingCellScript finds "UI Root/Camera").

@@ -50,6 +50,10 @@ namespace Host
                     sb.AppendLine("window " + w.name + Texts(w));
                 }
             }
+            if (inMain && MainSceneBuilder.AlbumListReported >= 0)
+            {
+                sb.AppendLine("album list: " + MainSceneBuilder.AlbumListReported);
+            }
             if (inMain && dm.m_Mission_Manager != null && dm.m_Mission_Manager.m_MissionMark.activeInHierarchy)
             {
                 sb.AppendLine("mark: daily mission cleared");

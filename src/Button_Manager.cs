@@ -723,15 +723,14 @@ public class Button_Manager : MonoBehaviour, IInit {
             return;
         }
         PlayerData.instance.UseItem(3);
+        Data_Manager.Instance.m_dragCount -= Data_Manager.Instance.gameSettingDict["ITEM_ADD_MOVE"];
         if (MainSceneScript.mode == GameMode.Classic) {
             Data_Manager.Instance.m_TopInfo_Classic.ItemCountUpdate(3);
         } else {
             Data_Manager.Instance.m_TopInfo_Stage.ItemCountUpdate(3);
+            Data_Manager.Instance.m_TopInfo_Stage.stageMissionInfo.UpdateMove(Data_Manager.Instance.m_StageData.moveLimitArray[Data_Manager.Instance.stageLevel] - Data_Manager.Instance.m_dragCount);
         }
 
-
-        Data_Manager.Instance.m_dragCount -= Data_Manager.Instance.gameSettingDict["ITEM_ADD_MOVE"];
-        Data_Manager.Instance.m_TopInfo_Stage.stageMissionInfo.UpdateMove(Data_Manager.Instance.m_StageData.moveLimitArray[Data_Manager.Instance.stageLevel] - Data_Manager.Instance.m_dragCount);
 
         Data_Manager.Instance.Play_SFX(SFX.COIN_SOUND);
         Data_Manager.Instance.Play_SFX(SFX.MOVE_SOUND);

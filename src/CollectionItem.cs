@@ -34,6 +34,7 @@ public class CollectionItem : MonoBehaviour
         txtDescription.text = LeanLocalization.GetTranslation(mcDataSet.missionData[0].languageKey).Text;
         btnText.text = dataSet.reward.ToString();
         btnText1.text = dataSet.reward.ToString();
+        btnReward.onClick.AddListener(() => { PlayerData.instance.SetCollectionReward(mcDataSet); UpdateItem(); });
 
         var iconCount = mcDataSet.missionData.Length;
         collectIcons = new Image[mcDataSet.missionData.Length];

@@ -168,6 +168,14 @@ public class PlayerData
         return count;
     }
 
+    // Claims a complete set's reward: its coins, and the set marked as rewarded.
+    public void SetCollectionReward(MusicCollectionDataSet dataSet)
+    {
+        GetCollectionStatus(dataSet.set).isReward = true;
+        Save();
+        Data_Manager.Instance.AddCoin(dataSet.reward);
+    }
+
     public void SetCollectionStatus(int set, string key)
     {
         MusicCollectionDataStatus status = GetCollectionStatus(set);

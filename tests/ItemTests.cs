@@ -139,6 +139,7 @@ public class ItemTests
 
     // ---- The rules the item and store jobs rest on ----
 
+    // In a stage the item adds the setting's moves to the moves shown; in Classic it is spent.
     [Fact]
     public void AddMoveAddsTheSettingsMoves()
     {
@@ -146,7 +147,14 @@ public class ItemTests
         {
             int left = Dm.m_StageData.moveLimitArray[Dm.stageLevel] - Dm.m_dragCount;
             BuyAndUse(w, "Item_AddMove", 3);
-            Assert.Equal(left + Dm.gameSettingDict["ITEM_ADD_MOVE"], Dm.m_StageData.moveLimitArray[Dm.stageLevel] - Dm.m_dragCount);
+            Assert.Equal((left + Dm.gameSettingDict["ITEM_ADD_MOVE"]).ToString(), Dm.m_TopInfo_Stage.stageMissionInfo.moveCnt.text);
+            Assert.Equal("0", Shown(3));
+        }
+        using (TestWorld w = Stage(0))
+        {
+            w.Run("tap Button_Manager.Item_AddMove");
+            w.Run("tap ItemStorePopup.Button_Buy");
+            Assert.DoesNotContain("error", w.Run("tap Button_Manager.Item_AddMove"));
             Assert.Equal("0", Shown(3));
         }
     }

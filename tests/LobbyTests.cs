@@ -316,6 +316,16 @@ public class LobbyTests
             Assert.Single(items, item => item.viewReward.activeSelf && item.txtProgress.text == "4/4");
             Assert.Single(items, item => item.viewRewardNone.activeSelf && item.txtProgress.text == "0/4");
 
+            // The claim pays the set's reward once, and the row shows it claimed after a restart.
+            int coins = Dm.m_Coin;
+            world.Run("click btnReward");
+            Assert.Equal(coins + 300, Dm.m_Coin);
+            Assert.Contains("no active object named btnReward", world.Run("click btnReward"));
+            Relaunch(world);
+            world.Run("tap Button_Manager.Button_Music");
+            Assert.Equal(coins + 300, Dm.m_Coin);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<CollectionItem>(), item => item.viewRewardComplete.activeSelf && item.txtProgress.text == "4/4");
+
             // Stage 2's own music number is not its album: the album in use comes back.
             world.Run("tap Button_Manager.Button_MainMenu");
             PlayerData.instance.lastOpenLevel = 1;

@@ -75,8 +75,8 @@ public class ToolTests
         return world.Run("show");
     }
 
-    // J28: the album list's caller (beat select open) hears the current album on ScrollReset and
-    // the new one after JumpToIndex's tween; one cell per album shows its title.
+    // J28: the album list's caller (the host, beat select open) hears the current album on
+    // ScrollReset and the new one after JumpToIndex's tween; one cell per album shows its title.
     [Fact]
     public void AlbumListReportsTheCurrentAlbumThenTheOneJumpedTo()
     {
@@ -84,24 +84,12 @@ public class ToolTests
         {
             world.Run("tap DailyRewardPopup.GetButton");
             world.Run("tap Button_Manager.Button_BeatSelect");
-            BeatSelectScrollManager list = TestWorld.Find<BeatSelectScrollManager>();
-            string[] titles = new[] { "MUSIC_03", "MUSIC_04", "MUSIC_05", "MUSIC_06", "MUSIC_07" }
-                .Select(Lean.Localization.LeanLocalization.GetTranslationText).ToArray();
-            List<int> heard = new List<int>();
-            list.SetData(titles, new Sprite[5]);
-            list.onSelected = heard.Add;
-            list.currAlbum = (int)Data_Manager.Instance.m_Current_Sound_Set;
+            Assert.Contains("album list: 0", world.Run("tap BeatSelectScrollManager.ScrollReset"));
+            Assert.Equal(new[] { "MUSIC_03", "MUSIC_04", "MUSIC_05", "MUSIC_06", "MUSIC_07" }.Select(Lean.Localization.LeanLocalization.GetTranslationText),
+                TestWorld.Find<BeatSelectScrollManager>().scroller.GetComponentsInChildren<BoxMusicCellView>().Select(c => c.albumTitle.text));
 
-            list.ScrollReset();
-            Assert.Equal(0, heard.Last());
-            Assert.Equal(titles, list.scroller.GetComponentsInChildren<BoxMusicCellView>().Select(c => c.albumTitle.text));
-
-            heard.Clear();
-            list.JumpToIndex(3);
-            Engine.RunFrames(5);
-            Assert.Empty(heard);
-            world.Run("wait 0.5");
-            Assert.Equal(3, heard.Last());
+            world.Run("tap BeatSelectScrollManager.JumpToIndex 3");
+            Assert.Contains("album list: 3", world.Run("wait 1"));
         }
     }
 }

@@ -234,6 +234,11 @@ namespace UnityEngine
                 return map.TryGetValue(o, out Object m) ? m : o;
             }
             Type t = v.GetType();
+            // Run-time listeners are not serialized: a clone's event starts with none, as in Unity.
+            if (v is Events.UnityEvent)
+            {
+                return Activator.CreateInstance(t);
+            }
             if (t.IsValueType || v is string || v is Delegate || v is Type)
             {
                 return v;
