@@ -75,10 +75,16 @@ namespace Host
                 default: return "swipe up|down|left|right";
             }
 
+            // The lobby has no board (it is hidden there), and an open window covers it.
             Touch_Manager touch = UnityEngine.Object.FindObjectOfType<Touch_Manager>();
             if (touch == null)
             {
-                return "no board input (Touch_Manager) in this scene";
+                return "no board here: swipes reach the board only in a game";
+            }
+            GameObject window = World.Windows.FirstOrDefault(w => w != null && w.activeInHierarchy);
+            if (window != null)
+            {
+                return "the window " + window.name + " covers the board";
             }
 
             int builds = World.MainBuilds;
@@ -130,11 +136,17 @@ namespace Host
             object instance = null;
             if (!method.IsStatic)
             {
-                instance = FindComponent(type);
-                if (instance == null)
+                Component component = FindComponent(type);
+                if (component == null)
                 {
                     return "no " + typeName + " in the scene";
                 }
+                // A hidden window has no buttons.
+                if (!component.gameObject.activeInHierarchy)
+                {
+                    return typeName + " is hidden (" + component.gameObject.name + "): nothing to tap";
+                }
+                instance = component;
             }
 
             ParameterInfo[] ps = method.GetParameters();

@@ -29,6 +29,7 @@ namespace Host
         BGPanel_Manager m_Tiles;
         Particle_Manager m_Particles;
         GameObject m_PanelTemplate;
+        GameObject m_Debug;
         AudioClip[] m_SfxClips;
 
         public static void Build()
@@ -66,6 +67,12 @@ namespace Host
             Hud();
             Popups();
             DebugTools();
+            // The lobby shows no board and none of the game's own buttons.
+            if (MainSceneScript.mode == GameMode.StageSelect)
+            {
+                m_Blocks.transform.parent.gameObject.SetActive(false);
+                m_Debug.SetActive(false);
+            }
 
             Data_Manager dm = m_Data;
             dm.gamedata = Resources.Load<GameDataObject>("GameData");
@@ -402,12 +409,13 @@ namespace Host
         // Test_Script and its debug buttons, named by the number they fill the board below.
         void DebugTools()
         {
-            Test_Script test = Kit.Add<Test_Script>("Test_Script", null);
+            m_Debug = Kit.UI("Debug", m_Hud);
+            Transform debug = m_Debug.transform;
+            Test_Script test = Kit.Add<Test_Script>("Test_Script", debug);
             test.m_BG_Creater_Manager = m_Blocks;
             test.m_BGPanel_Manager = m_Tiles;
             test.m_Panel_Prefab = m_PanelTemplate;
             test.m_Root = m_Blocks.gameObject;
-            Transform debug = Kit.UI("Debug", m_Hud).transform;
             foreach (string number in DebugButtons)
             {
                 Button button = Kit.Add<Button>(number, debug);

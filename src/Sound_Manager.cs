@@ -39,7 +39,7 @@ public class Sound_Manager : MonoBehaviour
         StartAudioAnyway();
     }
 
-    // Clips are blank placeholders named after the album and the number, e.g. SET_A_2.
+    // One stem a number, loaded by album and number, e.g. Sound/SET_A_2.
     public void ChangeSet(SOUND_SET set)
     {
         bool isPlaying = m_AudioList[0].isPlaying;
@@ -47,7 +47,7 @@ public class Sound_Manager : MonoBehaviour
 
         for (int i = 0; i < m_AudioList.Count; i++)
         {
-            m_AudioList[i].clip = new AudioClip { name = set + "_" + (2 << i) };
+            m_AudioList[i].clip = Resources.Load<AudioClip>("Sound/" + set + "_" + (2 << i));
         }
 
         if (isPlaying)

@@ -63,7 +63,7 @@ public class ClassicTests
         string[] dirs = { "up", "right", "down", "left" };
         for (int i = 0; i < 400 && Dm.state != MENU_STATE.CONTINUE; i++)
         {
-            w.Run("swipe " + dirs[i % 4]);
+            w.Swipe(dirs[i % 4]);
         }
         Assert.True(Dm.isGameOver);
         Assert.True(Dm.m_GameOver_Window.activeSelf);

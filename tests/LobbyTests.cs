@@ -40,7 +40,7 @@ public class LobbyTests
         {
             foreach (string d in new[] { "down", "left", "down", "right" })
             {
-                screen = world.Run("swipe " + d);
+                screen = world.Swipe(d);
             }
         }
         return screen;
@@ -56,7 +56,9 @@ public class LobbyTests
             world.Run("tap DailyRewardPopup.GetButton");
             Assert.Equal(100, Dm.m_Coin);
             Assert.Equal(1, PlayerData.instance.dailyRewardTime);
-            Assert.DoesNotContain("DailyRewardPopup", world.Run("show"));
+            Assert.StartsWith("DailyRewardPopup is hidden", world.Run("tap DailyRewardPopup.GetButton"));
+            Assert.Equal(100, Dm.m_Coin);
+            Assert.Equal(1, PlayerData.instance.dailyRewardTime);
 
             Assert.DoesNotContain("DailyRewardPopup", Relaunch(world));
             Assert.Equal(MENU_STATE.NONE, Dm.state);
@@ -273,7 +275,7 @@ public class LobbyTests
             MissionDataFile score = missions.m_CurrentMission.Single(m => m.MissionProgress == 0);
             for (int i = 0; i < 300 && Dm.m_Score < score.MissionTarget && !Dm.isGameOver; i++)
             {
-                world.Run("swipe " + new[] { "down", "left", "down", "right" }[i % 4]);
+                world.Swipe(new[] { "down", "left", "down", "right" }[i % 4]);
             }
             Assert.True(Dm.m_Score >= score.MissionTarget);
             Assert.Equal(1, score.isCleared);

@@ -76,6 +76,7 @@ public class StageTests
             Assert.True(popup.gameObject.activeInHierarchy);
             Assert.Equal("Flag", popup.m_MissionText.text);
             Assert.Equal("6", popup.m_MoveText.text);
+            Assert.StartsWith("the window MissionStagePopup covers the board", w.Run("swipe right"));
             Assert.Equal(new[] { "100", "300", "450" }, System.Array.ConvertAll(Dm.m_TopInfo_Stage.m_TargetScore, t => t.text));
             Assert.Equal(6, MovesLeft());
         }
@@ -243,6 +244,8 @@ public class StageTests
             PlayerData.instance.totalStar = 9;
             PlayerPrefs.SetInt("StageClear", 9);
             PlayerPrefs.SetInt("RateIgnore", 3);
+            // Both plays get the same spawns.
+            UnityEngine.Random.InitState(3);
             Play(w, 1, "left", "left");
             Assert.False(Dm.isGameOver);
             foreach (string s in new[] { "right", "up", "right", "up", "" })
@@ -255,8 +258,10 @@ public class StageTests
             w.Run("tap ResultStagePopup.GotoRetry");
             Assert.False(Open("RatePopup"));
             Assert.Equal(0, MainSceneScript.stageNum);
+            UnityEngine.Random.InitState(3);
             Play(w, 1, ClearStage1);
             w.Run("wait 10");
+            Assert.True(Open("ResultStagePopup"));
             Assert.Equal(210, PlayerData.instance.Coin);
             Assert.Equal(10, PlayerData.instance.totalStar);
             w.Run("tap ResultStagePopup.GotoMain");

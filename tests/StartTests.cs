@@ -14,4 +14,18 @@ public class StartTests
             Assert.True(Data_Manager.Instance.m_Sound_Manager.m_MainBGM.isPlaying);
         }
     }
+
+    // The lobby has no board and none of the game's buttons.
+    [Fact]
+    public void TheLobbyTakesNoSwipeAndNoDebugFill()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run("tap DailyRewardPopup.GetButton");
+            Assert.StartsWith("no board here", world.Run("swipe left"));
+            Assert.StartsWith("no active object named 64", world.Run("click 64"));
+            Assert.StartsWith("Test_Script is hidden", world.Run("tap Test_Script.SetBlock 64"));
+            Assert.Empty(Data_Manager.Instance.m_BlockCreate_Manager.m_Panel_List);
+        }
+    }
 }

@@ -27,6 +27,19 @@ public sealed class TestWorld : IDisposable
         return Commands.Run(command);
     }
 
+    // A player's swipe in a long game: a window that covers the board (a collection won) is
+    // waited out first.
+    public string Swipe(string direction)
+    {
+        string screen = Run("swipe " + direction);
+        if (screen.StartsWith("the window"))
+        {
+            Run("wait 2");
+            screen = Run("swipe " + direction);
+        }
+        return screen;
+    }
+
     // The scene's component of that type (inactive objects too).
     public static T Find<T>() where T : UnityEngine.Object
     {

@@ -1,14 +1,9 @@
-// Stand-in for the Google Analytics v4 plugin (GoogleAnalyticsV4): records screens and events.
-using System.Collections.Generic;
+// Stand-in for the Google Analytics v4 plugin (GoogleAnalyticsV4): takes screens and events, sends nothing.
 using UnityEngine;
 
 public class GoogleAnalyticsV4
 {
     static GoogleAnalyticsV4 s_Instance;
-
-    // For tests: what was logged.
-    public readonly List<string> m_Screens = new List<string>();
-    public readonly List<EventHitBuilder> m_Events = new List<EventHitBuilder>();
 
     static GoogleAnalyticsV4()
     {
@@ -26,11 +21,9 @@ public class GoogleAnalyticsV4
 
     public void LogScreen(string title)
     {
-        m_Screens.Add(title);
     }
 
     public void LogEvent(EventHitBuilder builder)
     {
-        m_Events.Add(builder);
     }
 }

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     // No clips: the current state is the last one Play named, else "End" (Rebind returns to it).
-    // Triggers are recorded and change nothing; animation events never fire.
+    // Triggers change nothing; animation events never fire.
     public class Animator : Behaviour
     {
         const string EndState = "End";
 
         static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
-
-        public readonly List<string> Triggers = new List<string>();
 
         string m_State = EndState;
 
@@ -57,7 +55,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            Triggers.Add(name);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
