@@ -1,14 +1,7 @@
 // Stand-in for the Google Analytics v4 plugin (GoogleAnalyticsV4): takes screens and events, sends nothing.
-using UnityEngine;
-
 public class GoogleAnalyticsV4
 {
     static GoogleAnalyticsV4 s_Instance;
-
-    static GoogleAnalyticsV4()
-    {
-        Engine.OnReset += () => s_Instance = null;
-    }
 
     public static GoogleAnalyticsV4 getInstance()
     {
