@@ -133,6 +133,12 @@ namespace Host
                 return "no public method " + target + " taking " + args.Length + " argument(s)";
             }
 
+            // The item buttons are the game screen's own: the lobby has none.
+            if (type == typeof(Button_Manager) && methodName.StartsWith("Item_") && UnityEngine.Object.FindObjectOfType<Touch_Manager>() == null)
+            {
+                return "no board here: the items are used only in a game";
+            }
+
             object instance = null;
             if (!method.IsStatic)
             {
@@ -191,7 +197,8 @@ namespace Host
             BGPanel_Script[,] tiles = Data_Manager.Instance != null && Data_Manager.Instance.m_BGPanel_Manager != null ? Data_Manager.Instance.m_BGPanel_Manager.m_BG_List : null;
             int x, y;
             if (tiles == null || w.Length != 3 || !int.TryParse(w[1], out x) || !int.TryParse(w[2], out y)
-                || x < 0 || y < 0 || x >= tiles.GetLength(0) || y >= tiles.GetLength(1) || tiles[x, y] == null)
+                || x < 0 || y < 0 || x >= tiles.GetLength(0) || y >= tiles.GetLength(1) || tiles[x, y] == null
+                || !tiles[x, y].gameObject.activeInHierarchy)
             {
                 return null;
             }

@@ -15,7 +15,7 @@ public class StartTests
         }
     }
 
-    // The lobby has no board and none of the game's buttons.
+    // The lobby has no board and none of the game's buttons: an item bought there waits for a game.
     [Fact]
     public void TheLobbyTakesNoSwipeAndNoDebugFill()
     {
@@ -25,7 +25,16 @@ public class StartTests
             Assert.StartsWith("no board here", world.Run("swipe left"));
             Assert.StartsWith("no active object named 64", world.Run("click 64"));
             Assert.StartsWith("Test_Script is hidden", world.Run("tap Test_Script.SetBlock 64"));
+            Assert.StartsWith("no active object named cell 0 0", world.Run("click cell 0 0"));
+            world.Run("tap Button_Manager.Button_Gold");
+            world.Run("tap Data_Manager.ShowItemStorePopup 0");
+            world.Run("tap ItemStorePopup.Button_Buy");
+            Assert.StartsWith("no board here", world.Run("tap Button_Manager.Item_Shuffle"));
             Assert.Empty(Data_Manager.Instance.m_BlockCreate_Manager.m_Panel_List);
+            Assert.Equal(1, PlayerData.instance.GetItemCount(0));
+            world.Run("tap MainSceneScript.Button_Classic");
+            world.Run("tap Button_Manager.Item_Shuffle");
+            Assert.Equal(0, PlayerData.instance.GetItemCount(0));
         }
     }
 }
