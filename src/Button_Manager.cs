@@ -73,9 +73,9 @@ public class Button_Manager : MonoBehaviour, IInit {
 
     public EventSystem m_EventSystem;
 
-    private int notificationID1;
-    private int notificationID2;
-    private int notificationID3;
+    private int notificationID1 = 1;
+    private int notificationID2 = 2;
+    private int notificationID3 = 3;
 
     public GameObject m_Beat_Get_Guide;
     public GameObject m_Beat_Change_Guide;
@@ -665,7 +665,8 @@ public class Button_Manager : MonoBehaviour, IInit {
 
     /// <summary>
     /// The tile version lowers the floor by one. When a Tile-mission tile reaches floor 0 it plays
-    /// the clear effect. A tile already at 0 refuses the hammer and costs nothing.
+    /// the clear effect. A tile already at 0 refuses the hammer and costs nothing. Inside a tutorial
+    /// the floor is lowered but no item is used.
     /// </summary>
     public void do_item_hammerBlock(BGPanel_Script block) {
         if (item_hammer_waiting)
@@ -686,11 +687,14 @@ public class Button_Manager : MonoBehaviour, IInit {
                     Data_Manager.Instance.m_BlockCreate_Manager.TileClearEffect(block.x, block.y);
                 }
                 Data_Manager.Instance.Play_SFX(SFX.COIN_SOUND);
-                PlayerData.instance.UseItem(4);
-                if (MainSceneScript.mode == GameMode.Classic) {
-                    Data_Manager.Instance.m_TopInfo_Classic.ItemCountUpdate(4);
-                } else {
-                    Data_Manager.Instance.m_TopInfo_Stage.ItemCountUpdate(4);
+                if (UITutorial.currentTutorial == null)
+                {
+                    PlayerData.instance.UseItem(4);
+                    if (MainSceneScript.mode == GameMode.Classic) {
+                        Data_Manager.Instance.m_TopInfo_Classic.ItemCountUpdate(4);
+                    } else {
+                        Data_Manager.Instance.m_TopInfo_Stage.ItemCountUpdate(4);
+                    }
                 }
             }
             else
@@ -1357,6 +1361,7 @@ public class Button_Manager : MonoBehaviour, IInit {
     /// Adds one tick to every time bomb CONTINUE_ADD_TIMEBOMB times, 0.2 s apart.
     /// </summary>
     private IEnumerator ContinueStageTimeBombAction() {
+        Data_Manager.Instance.isBlokingAction = true;
         Debug.Log("ContinueStageTimeBombAction");
 
         int countAdd = Data_Manager.Instance.gameSettingDict["CONTINUE_ADD_TIMEBOMB"];
@@ -1611,8 +1616,8 @@ public class Button_Manager : MonoBehaviour, IInit {
             ScoreData scoreData = PlayerData.instance.GetScore(i);
             scoreData.star = 3;
         }
-        PlayerData.instance.Save();
         PlayerData.instance.lastOpenLevel = Data_Manager.MAX_STAGE - 1;
+        PlayerData.instance.Save();
         UILoader.OpenMainMenu();
     }
 
@@ -1655,8 +1660,8 @@ public class Button_Manager : MonoBehaviour, IInit {
 
     /// <summary>
     /// PlayerData.instance is cleared before the scene reloads, so the loaded data is rebuilt from
-    /// what SaveFromJson wrote. If parsing fails, it is only logged and the reload still happens
-    /// when the player accepts.
+    /// what SaveFromJson wrote. If parsing fails, the failure message replaces the success one and
+    /// accepting only closes it.
     /// </summary>
     public void Button_GoogleLoad() {
         Data_Manager.Instance.Play_SFX(SFX.BUTTON_SOUND);
@@ -1692,6 +1697,8 @@ public class Button_Manager : MonoBehaviour, IInit {
                 } catch (Exception) 
                 {
                     Debug.Log("Load Fail");
+                    m_BasicPopup.OnAccept = null;
+                    m_BasicPopup.Open(Lean.Localization.LeanLocalization.GetTranslation("NET_01").Text, BasicPopupType.OK);
                 }
             };
 

@@ -464,6 +464,8 @@ public class Mission_Manager : MonoBehaviour
     public GameObject[] m_MissionSession;
     MissionDataFileList MissionDataList;
     string DataPath;
+    static readonly object saveLock = new object();
+    static string saveText;
 
     public List<MissionDataFile> m_CurrentMission = new List<MissionDataFile>();
     public GameObject m_MissionChest;
@@ -479,13 +481,12 @@ public class Mission_Manager : MonoBehaviour
     private void Start()
     {
         DateTime today = DateTime.Today;
-        // With no stored date the default is yesterday, so a first launch always falls into the
-        // new-mission branch below.
+        // The stored date; a first launch has none and takes the first branch below.
         DateTime TempDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("Mission_Date", today.AddDays(-1).ToBinary().ToString())));
         
-        // Any day after the stored date counts as a new day and picks a fresh set; only when the
-        // stored date is today or later does the saved file get loaded.
-        if (today > TempDate)
+        // A first launch creates a set; any later day after the stored date picks a set not used
+        // yet; only when the stored date is today or later does the saved file get loaded.
+        if (!PlayerPrefs.HasKey("Mission_Date"))
         {
             PlayerPrefs.SetString("Mission_Date",today.ToBinary().ToString());
             CreateNewDailyMission();
@@ -598,54 +599,62 @@ public class Mission_Manager : MonoBehaviour
 
     public void SaveToFile()
     {
-        // Saving runs off the main thread and reads m_CurrentMission and the flags at the time the
-        // task runs, not at the time of the call.
+        // The path and the missions are read here on the main thread; the worker only writes the
+        // text. Saves are written one at a time, each with the newest text, so a late worker
+        // never writes an older one.
+        if (DataPath == string.Empty || DataPath == null)
+        {
+            DataPath = Application.persistentDataPath;
+        }
+
+        MissionDataList = new MissionDataFileList();
+        MissionDataList.m_MissionData_List = new List<MissionDataFile>();
+
+        MissionDataList.rewardAllClear = isRewardAllClear;
+
+        for (int i = 0, cnt = m_CurrentMission.Count; i < cnt; i++)
+        {
+            MissionDataList.m_MissionData_List.Add(m_CurrentMission[i]);
+        }
+
+        MissionDataList.ClearMissionCount = ClearMissionCount;
+
+        lock (saveLock)
+        {
+            saveText = JsonUtility.ToJson(MissionDataList);
+        }
+
         Loom.RunAsync(() =>
         {
             try
             {
-                if (DataPath == string.Empty || DataPath == null)
+                lock (saveLock)
                 {
-                    DataPath = Application.persistentDataPath;
+                    // Both paths are built by plain concatenation with a backslash separator;
+                    // LoadFromFile must use the same names or it will look for different files.
+                    string FilePath = "\\MS.bin";
+                    string Path = DataPath + FilePath;
+
+                    FileStream file = new FileStream(Path, FileMode.Create);
+                    StreamWriter writer = new StreamWriter(file);
+                    writer.Write(saveText);
+                    // The backup copy is written only after the main file is closed, so a failure
+                    // while writing the main file leaves the previous backup untouched.
+                    writer.Close();
+
+                    string fileBackup = "\\MSb.bin";
+                    string backupPath = DataPath + FilePath;
+                    backupPath = DataPath + fileBackup;
+
+                    FileStream backupfile = new FileStream(backupPath, FileMode.Create);
+                    StreamWriter backupWriter = new StreamWriter(backupfile);
+                    backupWriter.Write(saveText);
+                    backupWriter.Close();
                 }
-
-                // Both paths are built by plain concatenation with a backslash separator;
-                // LoadFromFile must use the same names or it will look for different files.
-                string FilePath = "\\MS.bin";
-                string Path = DataPath + FilePath;
-
-                MissionDataList = new MissionDataFileList();
-                MissionDataList.m_MissionData_List = new List<MissionDataFile>();
-
-                MissionDataList.rewardAllClear = isRewardAllClear;
-
-                for (int i = 0, cnt = m_CurrentMission.Count; i < cnt; i++)
-                {
-                    MissionDataList.m_MissionData_List.Add(m_CurrentMission[i]);
-                }
-
-                MissionDataList.ClearMissionCount = ClearMissionCount;
-
-                FileStream file = new FileStream(Path, FileMode.Create);
-                StreamWriter writer = new StreamWriter(file);
-                writer.Write(JsonUtility.ToJson(MissionDataList));
-                // The backup copy is written only after the main file is closed, so a failure
-                // while writing the main file leaves the previous backup untouched.
-                writer.Close();
-
-                string fileBackup = "\\MSb.bin";
-                string backupPath = DataPath + FilePath;
-                backupPath = DataPath + fileBackup;
-
-                FileStream backupfile = new FileStream(backupPath, FileMode.Create);
-                StreamWriter backupWriter = new StreamWriter(backupfile);
-                backupWriter.Write(JsonUtility.ToJson(MissionDataList));
-                backupWriter.Close();
-
             }
-            catch
+            catch (Exception e)
             {
-
+                Debug.Log("Mission save failed: " + e.Message);
             }
         });
 

@@ -794,7 +794,7 @@ public class Data_Manager : MonoBehaviour, IInit
         float currentSec = (Instance.timer.ElapsedMilliseconds * 0.001f) + Instance.m_CurrentSecond;
 
         hour = (int) (currentSec / 3600.0f);
-        min = (int) (currentSec / 60.0f);
+        min = (int) (currentSec / 60.0f) % 60;
 
         second = (int) currentSec -
                  ((int) ((hour * 3600.0f)) + (int) ((min * 60.0f)));
@@ -1977,8 +1977,8 @@ public class Data_Manager : MonoBehaviour, IInit
 
                     if (data.m_BlockNum > 256)
                         m_GameSceneData.m_ExistHighNum256 = true;
-                    else if (data.m_BlockNum > 1024)
-                        m_GameSceneData.m_ExistHighNum256 = true;
+                    if (data.m_BlockNum > 1024)
+                        m_GameSceneData.m_ExistHighNum1024 = true;
                 }
             }
 

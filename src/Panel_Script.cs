@@ -561,8 +561,8 @@ public class Panel_Script : MonoBehaviour
         {
             Data_Manager.Instance.m_Particle_Manager.PlayEffect(PARTICLEEFFECT.BREAKVINE, thisTransform.position, Quaternion.identity, BlockCreate_Manager.m_EffectRoot, true);
         }
-        // In Classic mode, making a 2048 opens the ending popup, with this tile given as its
-        // target.
+        // In Classic mode, two 2048s merging into the top number, 4096, open the ending popup,
+        // with this tile given as its target (m_BlockNum still holds the old number here).
         if (m_BlockNum == 2048)
         {
             if (MainSceneScript.mode == GameMode.Classic)

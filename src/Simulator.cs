@@ -660,7 +660,9 @@ HighNumber: {10}
         // they clear this swipe count toward the mission.
         postProcess();
 
-        calccomboScore();
+        // Combo points come only with a merge; a swipe that merged nothing scores no combo again.
+        if (merged)
+            calccomboScore();
 
         moveCountDown = (moved || merged);
         if (moveCountDown)
@@ -1006,7 +1008,7 @@ HighNumber: {10}
 
     /// <summary>
     /// Merges source into target. Any bomb removes both cells; exactly one Reverse halves the value
-    /// instead of doubling it; anything else doubles.
+    /// instead of doubling it; anything else doubles, up to the top number, 4096.
     /// </summary>
     public void mergeProcess(SimCell source,SimCell target)
     {
@@ -1042,6 +1044,9 @@ HighNumber: {10}
         }
         else
         {
+            // Two 4096s give 4096 again, as on the game's board: 4096 is the top number.
+            if (source.uid == 4096)
+                source.uid = 2048;
             SimCell mergeCell = new SimCell(source.uid * 2, target.position);
             mergeCell.isMerged = true;
             AddScore(source.uid * 2);

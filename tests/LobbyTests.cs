@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -123,11 +124,23 @@ public class LobbyTests
             Assert.Contains(Dm.gamedata.missionSet, set => set.missionData.Select(m => m.languageKey)
                 .SequenceEqual(missions.m_CurrentMission.Select(m => m.MissionDescription)));
             Assert.DoesNotContain("mark:", world.FirstScreen);
+            List<string> sets = new List<string> { missions.m_CurrentMission[0].MissionDescription };
 
             string screen = Classic(world, 20);
             missions = TestWorld.Find<Mission_Manager>();
             Assert.Contains(missions.m_CurrentMission, m => m.isCleared == 1);
             Assert.Contains("mark: daily mission cleared", screen);
+
+            // Each new day while the game runs, the next scene picks a set not used yet (of the
+            // two, none is left on the third day).
+            foreach (string handler in new[] { "Button_Manager.Button_MainMenu", "MainSceneScript.Button_Classic" })
+            {
+                PlayerPrefs.SetString("Mission_Date", DaysAgo(1).ToString());
+                world.Run("tap " + handler);
+                sets.AddRange(TestWorld.Find<Mission_Manager>().m_CurrentMission.Take(1).Select(m => m.MissionDescription));
+            }
+            Assert.Equal(sets.Distinct(), sets);
+            Assert.Equal(2, sets.Count);
         }
     }
 

@@ -82,6 +82,12 @@ public class SimulatorTests : IDisposable
         Assert.Equal(new[] { 16, 8 }, new[] { Uid(sim, 3, 0), Uid(sim, 3, 1) });
         sim.MovePanelTest(U);
         Assert.Equal(new[] { 8, 16, 0 }, new[] { Uid(sim, 3, 3), Uid(sim, 3, 2), Uid(sim, 3, 0) });
+
+        // 4096 is the top number: two of them give 4096 again, as on the game's board.
+        sim = Load(Stage(C(4096, 0, 0), C(4096, 1, 0)));
+        sim.MovePanelTest(L);
+        Assert.Equal(4096, Uid(sim, 0, 0));
+        Assert.Equal(4096, sim.score);
     }
 
     [Fact]
@@ -249,6 +255,9 @@ public class SimulatorTests : IDisposable
             Assert.Equal(i + 1, sim.comboCount);
             Assert.Equal(expected[i], sim.score);
         }
+        // A swipe that moves nothing keeps the combo and scores nothing.
+        sim.MovePanelTest(L);
+        Assert.Equal(364, sim.score);
         sim.MovePanelTest(R);
         Assert.Equal(0, sim.comboCount);
         Assert.Equal(364, sim.score);

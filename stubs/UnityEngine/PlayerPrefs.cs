@@ -72,6 +72,11 @@ namespace UnityEngine
             return Current().Strings.TryGetValue(key, out string v) ? v : defaultValue;
         }
 
+        public static bool HasKey(string key)
+        {
+            return Current().Ints.ContainsKey(key) || Current().Strings.ContainsKey(key);
+        }
+
         public static void Save()
         {
             Current();
