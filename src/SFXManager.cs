@@ -42,31 +42,15 @@ public class SFXManager : MonoBehaviour
         // sources start waits for the next frame.
         list2.AddRange(this.sfxToPlayThisFrame);
 		this.sfxToPlayThisFrame.Clear();
-		AudioSource[] components = base.GetComponents<AudioSource>();
-		foreach (AudioSource audioSource in components)
-		{
-			// Sources on this object are removed, so only sources on child objects are checked
-			// below.
-			list.Remove(audioSource);
-		}
 		while (list.Count > 0)
 		{
             AudioSource audioSource2 = list[0];
             list.RemoveAt(0);
             if (audioSource2.isPlaying)
 			{
-				// Each child clip name must exactly match an SFX member name, or Enum.Parse
-				// throws.
-				if (list2.Find(match: (sfxPlayData) => sfxPlayData.sfx == (SFX)Enum.Parse(typeof(SFX), audioSource2.clip.name) && sfxPlayData.cannotDuplicate) == null)
-				{
-					// For a still-playing child effect, one non-duplicating request is added
-					// unless such a request is already queued.
-					list2.Add(new SFXPlayData
-					{
-						cannotDuplicate = true,
-						sfx = (SFX)Enum.Parse(typeof(SFX), audioSource2.clip.name)
-					});
-				}
+				// Each clip name must exactly match an SFX member name, or Enum.Parse throws.
+				// A non-duplicating request for an effect still playing is dropped.
+				list2.RemoveAll((sfxPlayData) => sfxPlayData.sfx == (SFX)Enum.Parse(typeof(SFX), audioSource2.clip.name) && sfxPlayData.cannotDuplicate);
 			} else
             {
                 UnityEngine.Object.Destroy(audioSource2);

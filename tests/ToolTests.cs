@@ -38,7 +38,7 @@ public class ToolTests
     }
 
     // J27: Play_SFX follows the SFX toggle, SFXPlayer plays a frame after it is enabled once a game
-    // was played, QueueSFX plays through a new source of its own on Master/SFX.
+    // was played, QueueSFX plays through a new source of its own on Master/SFX, removed once done.
     [Fact]
     public void SoundEffectsPlayWhereAndWhenAsked()
     {
@@ -58,6 +58,8 @@ public class ToolTests
             Assert.True(source.isPlaying);
             Assert.Equal("COIN_SOUND", source.clip.name);
             Assert.Equal("Master/SFX", source.outputAudioMixerGroup.name);
+            world.Run("wait 5");
+            Assert.Empty(manager.GetComponents<AudioSource>());
         }
     }
 
