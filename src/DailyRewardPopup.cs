@@ -63,6 +63,12 @@ public class DailyRewardPopup : MonoBehaviour
 
     public void GetButton()
     {
+        // Ignored while an animation is running, as Close is, so the reward is claimed once.
+        if (IsPlaying)
+        {
+            return;
+        }
+
         // The index advances and wraps, so day 7 resets to day 1.
         PlayerData.instance.dailyRewardTime = (PlayerData.instance.dailyRewardTime + 1) % 7;
         // The claim date is stored as DateTime binary, today at midnight.
@@ -79,7 +85,7 @@ public class DailyRewardPopup : MonoBehaviour
 
     public void Close()
     {
-        // Ignored while an animation is running, which also prevents claiming twice.
+        // Ignored while an animation is running.
         if (!IsPlaying)
         {
             for (int i = 0; i < 7; i++)

@@ -54,6 +54,13 @@ public class LobbyTests
         {
             Assert.Contains("window DailyRewardPopup: \"Today\" \"100\" \"Day 2\" \"200\"", world.FirstScreen);
             Assert.Equal(MENU_STATE.DAILY_REWARD, Dm.state);
+            // Taps while the window's open animation still plays claim nothing.
+            Animator open = TestWorld.Find<DailyRewardPopup>().GetComponent<Animator>();
+            open.Play("Open");
+            world.Run("tap DailyRewardPopup.GetButton");
+            world.Run("tap DailyRewardPopup.GetButton");
+            Assert.Equal(0, Dm.m_Coin);
+            open.Play("End");
             world.Run("tap DailyRewardPopup.GetButton");
             Assert.Equal(100, Dm.m_Coin);
             Assert.Equal(1, PlayerData.instance.dailyRewardTime);
