@@ -103,10 +103,15 @@ public class BeatSelectPopup : MonoBehaviour
 
     /// <summary>
     /// Waits two frames, then until the animator is in "End", before showing the list and snapping
-    /// it to the saved album.
+    /// it to the saved album. The "Beat_Select" object shows only the title, so it skips this.
     /// </summary>
     public IEnumerator ScrollReload()
     {
+        if (transform.name == "Beat_Select")
+        {
+            yield break;
+        }
+
         yield return null;
         yield return null;
 
