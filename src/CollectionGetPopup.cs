@@ -66,6 +66,8 @@ public class CollectionGetPopup : MonoBehaviour
 
         currentKey = dataSet.key;
         txtDescription.text = LeanLocalization.GetTranslation(mcDataSet.missionData[0].languageKey).Text;
+        // Active first: an inactive animator drops its triggers.
+        gameObject.SetActive(true);
         // Assumes exactly four missions per set.
         for (int i = 0, max = 4; i < max; i++)
         {
@@ -84,6 +86,5 @@ public class CollectionGetPopup : MonoBehaviour
                 itemAnimator[i].SetTrigger("on");
             }
         }
-        gameObject.SetActive(true);
     }
 }
