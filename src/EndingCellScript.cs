@@ -44,9 +44,9 @@ public class EndingCellScript : MonoBehaviour
     {
         float scale = 0.01f;
         yield return new WaitForSeconds(1f);
-        // Both axes must still be away from zero; the loop ends once either one comes within
+        // Runs while either axis is still away from zero; the loop ends once both are within
         // 0.015.
-        while (Mathf.Abs(m_Cell.transform.position.x) > 0.015f && Mathf.Abs(m_Cell.transform.position.y) > 0.015f)
+        while (Mathf.Abs(m_Cell.transform.position.x) > 0.015f || Mathf.Abs(m_Cell.transform.position.y) > 0.015f)
         {
             // Each frame moves 2% of the remaining way, an ease-out toward the origin.
             m_Cell.transform.position = Vector3.Slerp(m_Cell.transform.position, Vector3.zero, 0.02f);
