@@ -22,12 +22,12 @@ public class BeatSelectScrollManager : MonoBehaviour, IEnhancedScrollerDelegate,
 
     public int currAlbum;
     /// <summary>
-    /// A new cell is instantiated for every request, with no recycling through the scroller.
+    /// Each request takes a cell recycled by the scroller, or a new one of the prefab.
     /// </summary>
     public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
     {
         // get a reference to a cell
-        BoxMusicCellView cellView = Instantiate(prefab);
+        BoxMusicCellView cellView = scroller.GetCellView(prefab) as BoxMusicCellView;
 
         // set the album names
         cellView.SetData(albumImages[dataIndex], albumTitles[dataIndex]);
@@ -98,9 +98,8 @@ public class BeatSelectScrollManager : MonoBehaviour, IEnhancedScrollerDelegate,
 
     public void SetData(string[] albumTitle, Sprite[] albumCover)
     {
-        // Only titles are stored; the cover argument is ignored and albumImages keeps its own
-        // sprites.
         this.albumTitles = albumTitle;
+        this.albumImages = albumCover;
     }
 
     public void JumpToIndex(int idx)

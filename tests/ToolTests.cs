@@ -77,7 +77,8 @@ public class ToolTests
     }
 
     // J28: the album list's caller (the host, beat select open) hears the current album on
-    // ScrollReset and the new one after JumpToIndex's tween; one cell per album shows its title.
+    // ScrollReset and the new one after JumpToIndex's tween; one cell per album shows its title,
+    // and after new titles and covers and another reset, the same five cells show those covers.
     [Fact]
     public void AlbumListReportsTheCurrentAlbumThenTheOneJumpedTo()
     {
@@ -91,6 +92,12 @@ public class ToolTests
 
             world.Run("tap BeatSelectScrollManager.JumpToIndex 3");
             Assert.Contains("album list: 3", world.Run("wait 1"));
+
+            BeatSelectScrollManager list = TestWorld.Find<BeatSelectScrollManager>();
+            Sprite[] covers = Enumerable.Range(1, 5).Select(i => new Sprite { name = "Cover" + i }).ToArray();
+            list.SetData(new[] { "A", "B", "C", "D", "E" }, covers);
+            world.Run("tap BeatSelectScrollManager.ScrollReset");
+            Assert.Equal(covers, list.scroller.GetComponentsInChildren<BoxMusicCellView>(true).Select(c => c.album.sprite));
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for EnhancedScroller (EnhancedUI.EnhancedScroller): keeps the delegate's cells and jumps between them.
+// Stand-in for EnhancedScroller (EnhancedUI.EnhancedScroller): keeps the delegate's cells (recycled on reload) and jumps between them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,17 +20,21 @@ namespace EnhancedUI.EnhancedScroller
         public CellViewSnappedDelegate scrollerSnapped;
 
         readonly List<EnhancedScrollerCellView> m_CellViews = new List<EnhancedScrollerCellView>();
+        readonly List<EnhancedScrollerCellView> m_Recycled = new List<EnhancedScrollerCellView>();
         int m_JumpIndex = -1;
         float m_JumpTimeLeft;
         Action m_JumpComplete;
 
+        // The cells shown are recycled (hidden, kept for GetCellView), then the delegate is asked
+        // for every cell.
         public void ReloadData(float scrollPositionFactor = 0)
         {
             foreach (EnhancedScrollerCellView old in m_CellViews)
             {
                 if (old != null)
                 {
-                    Destroy(old.gameObject);
+                    old.gameObject.SetActive(false);
+                    m_Recycled.Add(old);
                 }
             }
             m_CellViews.Clear();
@@ -49,6 +53,15 @@ namespace EnhancedUI.EnhancedScroller
                 }
                 m_CellViews.Add(cellView);
             }
+        }
+
+        // A recycled cell if there is one (one cell prefab here), else a new copy of the prefab.
+        public EnhancedScrollerCellView GetCellView(EnhancedScrollerCellView cellPrefab)
+        {
+            EnhancedScrollerCellView cellView = m_Recycled.Count > 0 ? m_Recycled[0] : Instantiate(cellPrefab);
+            m_Recycled.Remove(cellView);
+            cellView.gameObject.SetActive(true);
+            return cellView;
         }
 
         // The jump ends after tweenTime seconds of frames (at once when immediate): jumpComplete,
