@@ -6,7 +6,7 @@ using Lean.Localization;
 using UnityEngine;
 using Xunit;
 
-// J4-J9: Classic mode from a new game to the result, then the rules those jobs rest on (the game's
+// Classic mode from a new game to the result, then the rules they rest on (the game's
 // own merge path, the continue's block removal, the Classic save).
 public class ClassicTests
 {

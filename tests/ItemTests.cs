@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// J15-J18: items, the item store, the coin store (billing stand-in) and free coins (ad stand-in).
+// Items, the item store, the coin store (billing stand-in) and free coins (ad stand-in).
 public class ItemTests
 {
     // Stage N from the lobby, every stage open, with coins from the debug handler, mission popup
@@ -137,7 +137,7 @@ public class ItemTests
         }
     }
 
-    // ---- The rules the item and store jobs rest on ----
+    // ---- The rules the items and stores rest on ----
 
     // In a stage the item adds the setting's moves to the moves shown; in Classic it is spent.
     [Fact]

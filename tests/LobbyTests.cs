@@ -5,8 +5,8 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// The lobby and the other screens: J2 daily reward, J3 settings, J19 stats, J20 daily missions,
-// J21 music collection, J22 album select, J23 cloud and platform buttons; then the rules they rest on.
+// The lobby and the other screens: daily reward, settings, stats, daily missions,
+// music collection, album select, cloud and platform buttons; then the rules they rest on.
 // A day passing is the game's own saved date moved back a day before the next launch.
 public class LobbyTests
 {
@@ -221,7 +221,7 @@ public class LobbyTests
         }
     }
 
-    // ---- The rules these jobs rest on ----
+    // ---- The rules these screens rest on ----
 
     [Fact]
     public void DailyRewardPaysDayTimesGoldWrapsAfterDaySevenAndResetsAfterAMissedDay()

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The stage rules the Simulator (J25) plays, on stage files written to a temp folder.
+// The stage rules the Simulator plays, on stage files written to a temp folder.
 public class SimulatorTests : IDisposable
 {
     const DRAG_DIRECTION L = DRAG_DIRECTION.LEFT, R = DRAG_DIRECTION.RIGHT, U = DRAG_DIRECTION.UP, D = DRAG_DIRECTION.DOWN;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Stage mode from the lobby (J10-J14, J24), through the host's scene and commands.
+// Stage mode from the lobby, through the host's scene and commands.
 public class StageTests
 {
     // Seed 1, stage 1 (Basic: two 8s in 7 moves): the 8s are made on the 2nd and 6th swipe.
@@ -39,7 +39,7 @@ public class StageTests
         return int.Parse(Dm.m_TopInfo_Stage.stageMissionInfo.moveCnt.text);
     }
 
-    // J10: on a new save only stage 1 opens; once it is cleared stage 2 opens with the file's size,
+    // On a new save only stage 1 opens; once it is cleared stage 2 opens with the file's size,
     // blocks, obstacles, flags and bricks, the mission popup, targets and moves.
     [Fact]
     public void StageFromTheLobbyLaysOutItsFileAndMission()
@@ -82,7 +82,7 @@ public class StageTests
         }
     }
 
-    // J11: bricks stop slides, stone stays, vines hold, a bomb merge removes both, time bombs and
+    // Bricks stop slides, stone stays, vines hold, a bomb merge removes both, time bombs and
     // moves count down.
     [Fact]
     public void SwipesPlayTheStageRules()
@@ -119,7 +119,7 @@ public class StageTests
         }
     }
 
-    // J12: the mission met, the move bonus, the result with stars, first-clear coins and the best
+    // The mission met, the move bonus, the result with stars, first-clear coins and the best
     // score saved; Next loads the next stage.
     [Fact]
     public void ClearShowsTheResultAndNextLoadsTheNextStage()
@@ -142,7 +142,7 @@ public class StageTests
         }
     }
 
-    // J13: out of moves opens the chance popup with CHANCE_01; giving up shows the failed window.
+    // Out of moves opens the chance popup with CHANCE_01; giving up shows the failed window.
     [Fact]
     public void OutOfMovesOffersAChanceAndGivingUpFails()
     {
@@ -158,7 +158,7 @@ public class StageTests
         }
     }
 
-    // J14: all clear gives every stage 3 stars, reset clears them, gold adds 100000 coins.
+    // All clear gives every stage 3 stars, reset clears them, gold adds 100000 coins.
     [Fact]
     public void DebugHandlersDoWhatTheySay()
     {
@@ -175,7 +175,7 @@ public class StageTests
         }
     }
 
-    // J24: the 10th clear opens the rating popup on Next; its choice goes on to the next stage.
+    // The 10th clear opens the rating popup on Next; its choice goes on to the next stage.
     [Fact]
     public void TenthClearAsksForARatingThenGoesOn()
     {
@@ -194,7 +194,7 @@ public class StageTests
         }
     }
 
-    // The rules the jobs rest on. Each loss has its own text; continuing (300 coins) gives moves
+    // The rules the stage rests on. Each loss has its own text; continuing (300 coins) gives moves
     // back, bomb time back, or removes the 3 smallest plain blocks.
     [Fact]
     public void EachLossHasItsTextAndContinueMendsIt()

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J1: "Front" (FrontScene, UILoader) loads "New_UI" in the lobby and the main BGM plays.
+// "Front" (FrontScene, UILoader) loads "New_UI" in the lobby and the main BGM plays.
 public class StartTests
 {
     [Fact]

@@ -3,10 +3,10 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// J25-J28: the simulate command, the debug filler, sound effects and the album list control.
+// The simulate command, the debug filler, sound effects and the album list control.
 public class ToolTests
 {
-    // J25: simulate plays each shipped stage to a clear or a game over, printing every grid.
+    // Simulate plays each shipped stage to a clear or a game over, printing every grid.
     [Fact]
     public void SimulateEndsEachShippedStageInAClearOrAGameOver()
     {
@@ -22,7 +22,7 @@ public class ToolTests
         }
     }
 
-    // J26: the debug button named 64 fills the first cells with 2, 4, 8, 16, 32 and 64.
+    // The debug button named 64 fills the first cells with 2, 4, 8, 16, 32 and 64.
     [Fact]
     public void DebugButton64FillsTheBoardWith2To64()
     {
@@ -37,7 +37,7 @@ public class ToolTests
         }
     }
 
-    // J27: Play_SFX follows the SFX toggle, SFXPlayer plays a frame after it is enabled once a game
+    // Play_SFX follows the SFX toggle, SFXPlayer plays a frame after it is enabled once a game
     // was played, QueueSFX plays through a new source of its own on Master/SFX, removed once done.
     [Fact]
     public void SoundEffectsPlayWhereAndWhenAsked()
@@ -76,7 +76,7 @@ public class ToolTests
         return world.Run("show");
     }
 
-    // J28: the album list's caller (the host, beat select open) hears the current album on
+    // The album list's caller (the host, beat select open) hears the current album on
     // ScrollReset and the new one after JumpToIndex's tween; one cell per album shows its title,
     // and after new titles and covers and another reset, the same five cells show those covers.
     [Fact]
