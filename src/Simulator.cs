@@ -187,7 +187,7 @@ public class Simulator
         DRAG_DIRECTION bestDirection = DRAG_DIRECTION.NONE;
         int previousScore = this.score;
 
-        List<DRAG_DIRECTION> _downDirectionList = new List<DRAG_DIRECTION>();
+        List<DRAG_DIRECTION> fallbackDirectionList = new List<DRAG_DIRECTION>();
 
         // Covers enum values DOWN up to, but not including, MAX; this relies on the four
         // directions sitting between those two values.
@@ -212,7 +212,7 @@ public class Simulator
                     previousScore = simulator.score;
                 }
                 else
-                    _downDirectionList.Add((DRAG_DIRECTION)j);
+                    fallbackDirectionList.Add((DRAG_DIRECTION)j);
             }
         }
 
@@ -220,19 +220,19 @@ public class Simulator
         // moved at all, choose any of the four, which may be a move that does nothing.
         if (bestDirection == DRAG_DIRECTION.NONE)
         {
-            if (_downDirectionList.Count > 0)
+            if (fallbackDirectionList.Count > 0)
             {
-                int index = UnityEngine.Random.Range(0, _downDirectionList.Count);
-                bestDirection = _downDirectionList[index];
+                int index = UnityEngine.Random.Range(0, fallbackDirectionList.Count);
+                bestDirection = fallbackDirectionList[index];
             }
             else
             {
-                _downDirectionList.Add(DRAG_DIRECTION.DOWN);
-                _downDirectionList.Add(DRAG_DIRECTION.UP);
-                _downDirectionList.Add(DRAG_DIRECTION.LEFT);
-                _downDirectionList.Add(DRAG_DIRECTION.RIGHT);
+                fallbackDirectionList.Add(DRAG_DIRECTION.DOWN);
+                fallbackDirectionList.Add(DRAG_DIRECTION.UP);
+                fallbackDirectionList.Add(DRAG_DIRECTION.LEFT);
+                fallbackDirectionList.Add(DRAG_DIRECTION.RIGHT);
                 int index = UnityEngine.Random.Range(0, 4);
-                bestDirection = _downDirectionList[index];
+                bestDirection = fallbackDirectionList[index];
             }
 
         }
@@ -268,12 +268,12 @@ public class Simulator
     {
         lastMapFile = mapPath;
 
-        string filepath = System.IO.File.ReadAllText(mapPath);
-        StageData stageData = UnityEngine.JsonUtility.FromJson<StageData>(filepath);
+        string stageJson = System.IO.File.ReadAllText(mapPath);
+        StageData stageData = UnityEngine.JsonUtility.FromJson<StageData>(stageJson);
 
 
-        string creationpath = System.IO.File.ReadAllText(Application.streamingAssetsPath+"/CreationLevelTable.json");
-        creationTable = UnityEngine.JsonUtility.FromJson<CreationLevelTable>(creationpath);
+        string creationJson = System.IO.File.ReadAllText(Application.streamingAssetsPath+"/CreationLevelTable.json");
+        creationTable = UnityEngine.JsonUtility.FromJson<CreationLevelTable>(creationJson);
 
         mapMissionType = stageData.mapType;
         moveLimit = stageData.moveLimitArray[0];
@@ -427,7 +427,7 @@ public class Simulator
                     stringRowTarget += "x\t";
                 else
                 {
-                    string text = string.Empty;
+                    string blockLabel = string.Empty;
                     string colorhtml = "white";
 
                     switch (this.grid[i, j].blockType)
@@ -435,33 +435,33 @@ public class Simulator
                         case BlockType.None:
                             break;
                         case BlockType.Normal:
-                            text = this.grid[i, j].uid.ToString();
+                            blockLabel = this.grid[i, j].uid.ToString();
                             // Picks a color by log2(uid)-1; this only stays within colormap for
                             // values 2 through 4096.
                             colorhtml = colormap[(int)Mathf.Log(this.grid[i, j].uid, 2) - 1];
                             break;
                         case BlockType.Stone:
-                            text = "S";
+                            blockLabel = "S";
                             colorhtml = "silver";
                             break;
                         case BlockType.Wood:
-                            text = "W";
+                            blockLabel = "W";
                             colorhtml = "brown";
                             break;
                         case BlockType.Bush1:
-                            text = "B1";
+                            blockLabel = "B1";
                             colorhtml = "green";
                             break;
                         case BlockType.Bush2:
-                            text = "B2";
+                            blockLabel = "B2";
                             colorhtml = "green";
                             break;
                         case BlockType.Bush3:
-                            text = "B3";
+                            blockLabel = "B3";
                             colorhtml = "green";
                             break;
                         case BlockType.Bush4:
-                            text = "B4";
+                            blockLabel = "B4";
                             colorhtml = "green";
                             break;
 
@@ -518,22 +518,22 @@ public class Simulator
 
                     }
 
-                    stringRowTarget += string.Format("<color={1}>{0}</color>{2}\t", text, colorhtml, attrvalue);
+                    stringRowTarget += string.Format("<color={1}>{0}</color>{2}\t", blockLabel, colorhtml, attrvalue);
                 }
 
             }
             messagestring += stringRow + "\n" + stringRowTarget + "\n";
         }
 
-        string over = this.over ? "GameOver!!" : string.Empty;
-        string missionClear = this.missionClear ? "MissionClear" : string.Empty;
+        string overText = this.over ? "GameOver!!" : string.Empty;
+        string missionClearText = this.missionClear ? "MissionClear" : string.Empty;
 
-        string count = string.Empty;
+        string targetCountText = string.Empty;
         for(int i=0;i<12;i++)
         {
-            count += string.Format(" {0}:{1}/{2},", Mathf.Pow(2, i + 1), targetNumber[i], targetNumberClear[i]);
+            targetCountText += string.Format(" {0}:{1}/{2},", Mathf.Pow(2, i + 1), targetNumber[i], targetNumberClear[i]);
         }
-       string havemessage = string.Format(
+       string summaryMessage = string.Format(
 @"
 MapMissionType :     {0}
 Score :     {1}/{2}
@@ -551,10 +551,10 @@ HighNumber: {10}
 {11}
 {12}
 "
-, mapMissionType, targetScore1, score, moveLimit, moveCount, fruitCount, tileCount, flagCount, bushCount, comboCount, highNumber, over, missionClear,count);
+, mapMissionType, targetScore1, score, moveLimit, moveCount, fruitCount, tileCount, flagCount, bushCount, comboCount, highNumber, overText, missionClearText,targetCountText);
 
 
-        messagestring += "\n\n" + havemessage;
+        messagestring += "\n\n" + summaryMessage;
 
         if (isLog)
             AILogger.Instance.AddLog(messagestring);
@@ -904,25 +904,25 @@ HighNumber: {10}
         }
     }
 
-    private void CheckFlag(SimCell script)
+    private void CheckFlag(SimCell cell)
     {
-        TileData tempTile = tile[script.position.x, script.position.y];
+        TileData tempTile = tile[cell.position.x, cell.position.y];
         if (tempTile == null)
             return;
 
         if (tempTile.targetBlock > 0)
         {
-            if (tempTile.targetBlock == script.uid && !script.willbedestroy)
+            if (tempTile.targetBlock == cell.uid && !cell.willbedestroy)
             {
-                tile[script.position.x, script.position.y] = null;
+                tile[cell.position.x, cell.position.y] = null;
                 flagCount++;
             }
         }
     }
 
-    private void CheckFloor(SimCell script)
+    private void CheckFloor(SimCell cell)
     {
-        TileData tempTile = tile[script.position.x, script.position.y];
+        TileData tempTile = tile[cell.position.x, cell.position.y];
 
         if (tempTile == null)
             return;
@@ -932,20 +932,20 @@ HighNumber: {10}
             tempTile.floor--;
             if (tempTile.floor == 0)
             {
-                tile[script.position.x, script.position.y] = null;
+                tile[cell.position.x, cell.position.y] = null;
                 tileCount++;
             }
         }
     }
 
-    private void CheckBush(SimCell script)
+    private void CheckBush(SimCell cell)
     {
-        if (script == null)
+        if (cell == null)
             return;
-        switch (script.blockType)
+        switch (cell.blockType)
         {
             case BlockType.Bush1:
-                this.grid[script.position.x, script.position.y] = null;
+                this.grid[cell.position.x, cell.position.y] = null;
                 bushCount++;
                 break;
             case BlockType.Bush2:
@@ -953,25 +953,25 @@ HighNumber: {10}
             case BlockType.Bush4:
                 // Relies on Bush1 through Bush4 being consecutive enum values, so decrementing
                 // steps down one level.
-                script.blockType--;
+                cell.blockType--;
                 break;
         }
 
     }
 
-    private void CheckLeaves(SimCell script)
+    private void CheckLeaves(SimCell cell)
     {
-        if (script == null)
+        if (cell == null)
             return;
-        switch (script.attrType3)
+        switch (cell.attrType3)
         {
             case CellType3.Leave1:
-                script.attrType3 = CellType3.None;
+                cell.attrType3 = CellType3.None;
                 break;
             case CellType3.Leave2:
             case CellType3.Leave3:
             case CellType3.Leave4:
-                script.attrType3--;
+                cell.attrType3--;
                 break;
 
         }
@@ -1142,20 +1142,20 @@ HighNumber: {10}
 
     public IntVector randomAvailableCell()
     {
-        List<IntVector> list = new List<IntVector>();
+        List<IntVector> emptyCells = new List<IntVector>();
 
         for (int i = 0; i < mapSizeX; i++)
         {
             for (int j = 0; j < mapSizeY; j++)
             {
                 if (grid[i, j] == null)
-                    list.Add(new IntVector(i, j));
+                    emptyCells.Add(new IntVector(i, j));
             }
         }
 
-        if (list.Count > 0)
+        if (emptyCells.Count > 0)
         {
-            return list[(int)Mathf.Floor(UnityEngine.Random.value * list.Count)];
+            return emptyCells[(int)Mathf.Floor(UnityEngine.Random.value * emptyCells.Count)];
         }
 
         return null;
@@ -1192,8 +1192,6 @@ HighNumber: {10}
 
     public bool tileMatchesAvailable()
     {
-        
-        Simulator self = this;
         {
             SimCell tile;
 
@@ -1207,10 +1205,10 @@ HighNumber: {10}
                     {
                         for (int direction = 0; direction < 4; direction++)
                         {
-                            IntVector vector = self.getVector((DRAG_DIRECTION)(direction + 1));
+                            IntVector vector = getVector((DRAG_DIRECTION)(direction + 1));
                             IntVector next = new IntVector(i + vector.x, j + vector.y);
 
-                            SimCell nextCell = WithinBounds(next) ? self.grid[next.x, next.y] : null;
+                            SimCell nextCell = WithinBounds(next) ? grid[next.x, next.y] : null;
 
                             // A merge is only possible between Normal tiles without leaves; two
                             // vine tiles never merge with each other; a wall between them blocks
@@ -1233,7 +1231,6 @@ HighNumber: {10}
 
     public bool tileMoveAvailable()
     {
-        Simulator self = this;
         {
             SimCell tile;
 
@@ -1247,12 +1244,12 @@ HighNumber: {10}
                     {
                         for (int direction = 0; direction < 4; direction++)
                         {
-                            IntVector vector = self.getVector((DRAG_DIRECTION)(direction + 1));
+                            IntVector vector = getVector((DRAG_DIRECTION)(direction + 1));
                             IntVector next = new IntVector(i + vector.x, j + vector.y);
 
                             // Out of bounds maps to the tile itself, which is never null, so edges
                             // never count as free space.
-                            SimCell nextCell = WithinBounds(next) ? self.grid[next.x, next.y] : tile;
+                            SimCell nextCell = WithinBounds(next) ? grid[next.x, next.y] : tile;
 
                             if (nextCell == null && !tile.isVine)
                             {
