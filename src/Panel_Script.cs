@@ -142,8 +142,7 @@ public class Panel_Script : MonoBehaviour
         // fill thisTransform when it is null.
         thisTransform = transform;
         thisTransform.localScale = Vector3.one * defaultScale;
-        GameObject obj = m_BlockNumText.gameObject;
-        MeshRenderer mesh = obj.GetComponent<MeshRenderer>();
+        MeshRenderer mesh = m_BlockNumText.gameObject.GetComponent<MeshRenderer>();
         // The number text is moved to its own sorting layer so it draws over the face and body
         // sprites.
         mesh.sortingLayerName = "NumText";
@@ -770,32 +769,32 @@ public class Panel_Script : MonoBehaviour
         // A move exists when some Normal or Wood tile without a vine has an empty neighbour inside
         // the map and no brick on that side.
         bool free = false;
-        Panel_Script[,] blockyList = blockCreat_Manager.m_Panel_Array;
+        Panel_Script[,] panelArray = blockCreat_Manager.m_Panel_Array;
         for (int j = 0; j < blockCreat_Manager.mapSizeX; j++)
         {
             for (int k = 0; k < blockCreat_Manager.mapSizeY; k++)
             {
-                if (blockyList[j, k] != null)
+                if (panelArray[j, k] != null)
                 {
-                    if (blockyList[j, k].cellType == BlockType.Normal || blockyList[j, k].cellType == BlockType.Wood)
+                    if (panelArray[j, k].cellType == BlockType.Normal || panelArray[j, k].cellType == BlockType.Wood)
                     {
-                        if(!blockyList[j,k].isVine)
+                        if(!panelArray[j,k].isVine)
                         {
-                            if (j - 1 >= 0 && blockyList[j - 1, k] == null && !blockCreat_Manager.CheckBricks(j, k, DRAG_DIRECTION.LEFT))
+                            if (j - 1 >= 0 && panelArray[j - 1, k] == null && !blockCreat_Manager.CheckBricks(j, k, DRAG_DIRECTION.LEFT))
                             {
                                 free = true;
                             }
-                            if (j + 1 <= blockCreat_Manager.mapSizeX - 1 && blockyList[j + 1, k] == null && !blockCreat_Manager.CheckBricks(j, k, DRAG_DIRECTION.RIGHT))
-                            {
-                                free = true;
-                            }
-
-                            if (k - 1 >= 0 && blockyList[j, k - 1] == null && !blockCreat_Manager.CheckBricks(j, k, DRAG_DIRECTION.DOWN))
+                            if (j + 1 <= blockCreat_Manager.mapSizeX - 1 && panelArray[j + 1, k] == null && !blockCreat_Manager.CheckBricks(j, k, DRAG_DIRECTION.RIGHT))
                             {
                                 free = true;
                             }
 
-                            if (k + 1 <= blockCreat_Manager.mapSizeY - 1 && blockyList[j, k + 1] == null && !blockCreat_Manager.CheckBricks(j, k, DRAG_DIRECTION.UP))
+                            if (k - 1 >= 0 && panelArray[j, k - 1] == null && !blockCreat_Manager.CheckBricks(j, k, DRAG_DIRECTION.DOWN))
+                            {
+                                free = true;
+                            }
+
+                            if (k + 1 <= blockCreat_Manager.mapSizeY - 1 && panelArray[j, k + 1] == null && !blockCreat_Manager.CheckBricks(j, k, DRAG_DIRECTION.UP))
                             {
                                 free = true;
                             }
@@ -939,8 +938,8 @@ public class Panel_Script : MonoBehaviour
             Data_Manager.Instance.TempAddScore.Add((int)(m_BlockNum * 2f));
         }
         yield return new WaitForSeconds(0.01f);
-        GameObject obj = Instantiate(m_GameOverScore, thisTransform.position, Quaternion.identity);
-        SpriteRenderer rend = obj.GetComponent<SpriteRenderer>();
+        GameObject scoreObj = Instantiate(m_GameOverScore, thisTransform.position, Quaternion.identity);
+        SpriteRenderer rend = scoreObj.GetComponent<SpriteRenderer>();
         rend.enabled = true;
         rend.sprite = Sprite_Manager.Instance.Get_Number(m_BlockNum);
         Vector3 DesPosition;
@@ -957,7 +956,7 @@ public class Panel_Script : MonoBehaviour
         DesPosition = MainSceneScript.Instance.camGame.ScreenToWorldPoint(DesPosition);
         DesPosition.z = 0;
        
-        Transform scoreTransform = obj.transform;
+        Transform scoreTransform = scoreObj.transform;
         // In Classic the label is above the board and the sprite rises until it is within 0.2 of
         // it. In Stage the label is below and the sprite falls. Each frame it moves 5% of the
         // remaining distance.
@@ -982,17 +981,17 @@ public class Panel_Script : MonoBehaviour
         // equal entry, which is fine because equal entries are interchangeable.
         if (isSuperCell)
         {
-            int temp = (int)(m_BlockNum * 2f * 2f);
-            Data_Manager.Instance.AddScore(temp);
-            Data_Manager.Instance.TempAddScore.Remove(temp);
+            int payout = (int)(m_BlockNum * 2f * 2f);
+            Data_Manager.Instance.AddScore(payout);
+            Data_Manager.Instance.TempAddScore.Remove(payout);
         }
         else
         {
-            int temp = (int)(m_BlockNum * 2f);
+            int payout = (int)(m_BlockNum * 2f);
             Data_Manager.Instance.AddScore((int)(m_BlockNum * 2f));
-            Data_Manager.Instance.TempAddScore.Remove(temp);
+            Data_Manager.Instance.TempAddScore.Remove(payout);
         }
-        Destroy(obj);
+        Destroy(scoreObj);
         StopAnim(BLOCK_ANIMATION.NONE);
         // The smile is shown only after a 1 second pause. The effect counter is lowered only after
         // that, so waiting code also covers the pause.
@@ -1308,8 +1307,7 @@ public class Panel_Script : MonoBehaviour
         MouthSprite.sprite = Sprite_Manager.Instance.Get_Mouth_Normal(m_BlockNum);
         while (true)
         {
-            float randTime = 0;
-            randTime = UnityEngine.Random.Range(0.3f, 0.5f);
+            float randTime = UnityEngine.Random.Range(0.3f, 0.5f);
             EyeSprite.sprite = Sprite_Manager.Instance.Get_Eye_Close(m_BlockNum);
             yield return new WaitForSeconds(randTime);
 
@@ -1339,8 +1337,7 @@ public class Panel_Script : MonoBehaviour
             {
                 yield return new WaitForEndOfFrame();
             }
-            float randTime = 0;
-            randTime = UnityEngine.Random.Range(0.3f, 0.5f);
+            float randTime = UnityEngine.Random.Range(0.3f, 0.5f);
             EyeSprite.sprite = Sprite_Manager.Instance.Get_Eye_Close(m_BlockNum);
             yield return new WaitForSeconds(randTime);
 
@@ -1648,110 +1645,110 @@ public class Panel_Script : MonoBehaviour
     /// </summary>
     private int returnArrayNum(int blockNum)
     {
-        int num = 0;
+        int index = 0;
         switch (blockNum)
         {
             case 2:
-                num = 0;
+                index = 0;
                 break;
             case 4:
-                num = 1;
+                index = 1;
                 break;
             case 8:
-                num = 2;
+                index = 2;
                 break;
             case 16:
-                num = 3;
+                index = 3;
                 break;
             case 32:
-                num = 4;
+                index = 4;
                 break;
             case 64:
-                num = 5;
+                index = 5;
                 break;
             case 128:
-                num = 6;
+                index = 6;
                 break;
             case 256:
-                num = 7;
+                index = 7;
                 break;
             case 512:
-                num = 8;
+                index = 8;
                 break;
             case 1024:
-                num = 9;
+                index = 9;
                 break;
             case 2048:
-                num = 10;
+                index = 10;
                 break;
             case 4096:
-                num = 11;
+                index = 11;
                 break;
             case 10000:
-                num = 12;
+                index = 12;
                 break;
             case 10002:
-                num = 13;
+                index = 13;
                 break;
             default:
-                num = 0;
+                index = 0;
                 break;
         }
 
-        return num;
+        return index;
     }
 
     /// <summary>
     /// Same mapping as returnArrayNum for 2 to 4096, but with no entries for 10000 or 10002. Any
     /// other value gives 0.
     /// </summary>
-    private int returnBlockNum(int num)
+    private int returnBlockNum(int blockNum)
     {
-        int blockNum = 0;
-        switch (num)
+        int index = 0;
+        switch (blockNum)
         {
             case 2:
-                blockNum = 0;
+                index = 0;
                 break;
             case 4:
-                blockNum = 1;
+                index = 1;
                 break;
             case 8:
-                blockNum = 2;
+                index = 2;
                 break;
             case 16:
-                blockNum = 3;
+                index = 3;
                 break;
             case 32:
-                blockNum = 4;
+                index = 4;
                 break;
             case 64:
-                blockNum = 5;
+                index = 5;
                 break;
             case 128:
-                blockNum = 6;
+                index = 6;
                 break;
             case 256:
-                blockNum = 7;
+                index = 7;
                 break;
             case 512:
-                blockNum = 8;
+                index = 8;
                 break;
             case 1024:
-                blockNum = 9;
+                index = 9;
                 break;
             case 2048:
-                blockNum = 10;
+                index = 10;
                 break;
             case 4096:
-                blockNum = 11;
+                index = 11;
                 break;
             default:
-                blockNum = 0;
+                index = 0;
                 break;
         }
 
-        return blockNum;
+        return index;
     }
 
     /// <summary>
@@ -1979,16 +1976,16 @@ public class Panel_Script : MonoBehaviour
     {
         if (Data_Manager.Instance == null) return;
 
-        int returnNum = returnArrayNum(m_BlockNum);
+        int index = returnArrayNum(m_BlockNum);
         // Index 12 and 13 (10000 and 10002) have no beat track.
-        if (returnNum > 11) return;
+        if (index > 11) return;
 
         if (Data_Manager.Instance.Cell_Count != null)
         {
-            if (Data_Manager.Instance.Cell_Count[returnNum] <= 0)
+            if (Data_Manager.Instance.Cell_Count[index] <= 0)
             {
                 //블럭 없음!
-                Data_Manager.Instance.m_Sound_Manager.StopBeatSound(returnNum);
+                Data_Manager.Instance.m_Sound_Manager.StopBeatSound(index);
             }
         }
 
@@ -2005,7 +2002,7 @@ public class Panel_Script : MonoBehaviour
 
             if(i == panelList.Count - 1)
             {
-                Data_Manager.Instance.m_Sound_Manager.StopBeatSound(returnNum);
+                Data_Manager.Instance.m_Sound_Manager.StopBeatSound(index);
             }
         }
     }
@@ -2130,8 +2127,7 @@ public class Panel_Script : MonoBehaviour
     /// </summary>
     IEnumerator IdleFaceAnimCoroutine()
     {
-        Transform trm = m_Face_SpriteRenderer.transform;
-        OriginFacePos = trm.localPosition;
+        OriginFacePos = m_Face_SpriteRenderer.transform.localPosition;
         while (true)
         {
             m_Face_SpriteRenderer.transform.localPosition = Data_Manager.Instance.m_IdleAnim_Transform.localPosition;
