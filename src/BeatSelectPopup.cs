@@ -36,19 +36,18 @@ public class BeatSelectPopup : MonoBehaviour
 
     private void Awake()
     {
-        int value = PlayerPrefs.GetInt("SELECTED_BEAT", 0);
-        SOUND_SET tmp = (SOUND_SET)value;
+        SOUND_SET savedBeat = (SOUND_SET)PlayerPrefs.GetInt("SELECTED_BEAT", 0);
 
         // Five albums, indices 0 to 4, match the five-entry albumTitle; any stored value above 4
         // falls back to album 0.
-        if ((int)tmp > 4)
+        if (savedBeat > SOUND_SET.SET_E)
         {
             PlayerPrefs.SetInt("SELECTED_BEAT", 0);
             Data_Manager.Instance.m_Current_Sound_Set = currentBeat = 0;
         }
         else
         {
-            Data_Manager.Instance.m_Current_Sound_Set = currentBeat = tmp;
+            Data_Manager.Instance.m_Current_Sound_Set = currentBeat = savedBeat;
         }
     }
 
@@ -334,8 +333,7 @@ public class BeatSelectPopup : MonoBehaviour
     {
         get
         {
-            bool compare = true;
-            return !(animator.GetCurrentAnimatorStateInfo(0).IsName("End") == compare);
+            return !animator.GetCurrentAnimatorStateInfo(0).IsName("End");
         }
     }
 }

@@ -344,47 +344,47 @@ public class Button_Manager : MonoBehaviour, IInit {
 
         string ticker = "2048";
 
-        string text = "Time to get free coin";
+        string message = "Time to get free coin";
 
         // From 10:00 on, today's 10:00 has passed, so the target is 34 h after midnight, which is
         // 10:00 tomorrow. Example at 15:30: 122400 - 54000 - 1800 = 66600 s, which is 18.5 h.
         if ( hour >= 10 ) {
-            int s1 = 34 * 60 * 60 - (int)(hour * 60 * 60) - (int)(minute * 60);
+            int s1 = 34 * 60 * 60 - hour * 60 * 60 - minute * 60;
             int s2 = s1 + 24 * 60 * 60;
             int s3 = s2 + 24 * 60 * 60;
 
             if ( Application.platform == RuntimePlatform.Android ) 
             {
-                LocalNotification.SendNotification (notificationID1, (long) s1, ticker, text, new Color32 (0xff, 68, 68, 255), true, true, true, "app_icon", LocalNotification.NotificationExecuteMode.Exact);
-                LocalNotification.SendNotification (notificationID2, (long) s2, ticker, text, new Color32 (0xff, 68, 68, 255), true, true, true, "app_icon", LocalNotification.NotificationExecuteMode.Exact);
-                LocalNotification.SendNotification (notificationID3, (long) s3, ticker, text, new Color32 (0xff, 68, 68, 255), true, true, true, "app_icon", LocalNotification.NotificationExecuteMode.Exact);
+                LocalNotification.SendNotification (notificationID1, (long) s1, ticker, message, new Color32 (0xff, 68, 68, 255), true, true, true, "app_icon", LocalNotification.NotificationExecuteMode.Exact);
+                LocalNotification.SendNotification (notificationID2, (long) s2, ticker, message, new Color32 (0xff, 68, 68, 255), true, true, true, "app_icon", LocalNotification.NotificationExecuteMode.Exact);
+                LocalNotification.SendNotification (notificationID3, (long) s3, ticker, message, new Color32 (0xff, 68, 68, 255), true, true, true, "app_icon", LocalNotification.NotificationExecuteMode.Exact);
             }
             else if ( Application.platform == RuntimePlatform.IPhonePlayer ) 
             {
-                SetNotification (notificationID1, "", ticker, text, s1);
-                SetNotification (notificationID2, "", ticker, text, s2);
-                SetNotification (notificationID3, "", ticker, text, s3);
+                SetNotification (notificationID1, "", ticker, message, s1);
+                SetNotification (notificationID2, "", ticker, message, s2);
+                SetNotification (notificationID3, "", ticker, message, s3);
             }
         }
         else 
         {
             // Before 10:00 the target is today's 10:00. Example at 08:20: 36000 - 28800 - 1200 =
             // 6000 s, which is 100 minutes.
-            int s1 = 10 * 60 * 60 - (int)(hour * 60 * 60) - (int)(minute * 60);
+            int s1 = 10 * 60 * 60 - hour * 60 * 60 - minute * 60;
             int s2 = s1 + 24 * 60 * 60;
             int s3 = s2 + 24 * 60 * 60;
 
             if ( Application.platform == RuntimePlatform.Android ) 
             {
-                LocalNotification.SendNotification (notificationID1, (long) s1, ticker, text, new Color32 (0xff, 68, 68, 255), true, true, true, "app_icon", LocalNotification.NotificationExecuteMode.Exact);
-                LocalNotification.SendNotification (notificationID2, (long) s2, ticker, text, new Color32 (0xff, 68, 68, 255), true, true, true, "app_icon", LocalNotification.NotificationExecuteMode.Exact);
-                LocalNotification.SendNotification (notificationID3, (long) s3, ticker, text, new Color32 (0xff, 68, 68, 255), true, true, true, "app_icon", LocalNotification.NotificationExecuteMode.Exact);
+                LocalNotification.SendNotification (notificationID1, (long) s1, ticker, message, new Color32 (0xff, 68, 68, 255), true, true, true, "app_icon", LocalNotification.NotificationExecuteMode.Exact);
+                LocalNotification.SendNotification (notificationID2, (long) s2, ticker, message, new Color32 (0xff, 68, 68, 255), true, true, true, "app_icon", LocalNotification.NotificationExecuteMode.Exact);
+                LocalNotification.SendNotification (notificationID3, (long) s3, ticker, message, new Color32 (0xff, 68, 68, 255), true, true, true, "app_icon", LocalNotification.NotificationExecuteMode.Exact);
             }
             else if ( Application.platform == RuntimePlatform.IPhonePlayer ) 
             {
-                SetNotification (notificationID1, "", ticker, text, s1);
-                SetNotification (notificationID2, "", ticker, text, s2);
-                SetNotification (notificationID3, "", ticker, text, s3);
+                SetNotification (notificationID1, "", ticker, message, s1);
+                SetNotification (notificationID2, "", ticker, message, s2);
+                SetNotification (notificationID3, "", ticker, message, s3);
             }
         }
     }
@@ -510,8 +510,8 @@ public class Button_Manager : MonoBehaviour, IInit {
 	/// The board loop uses the real grid size: 4x4 in Classic and the stage's own size in Stage
 	/// mode. A running warning effect is restarted so it picks up the new colours.
 	/// </summary>
-	public void SetNightMode (bool flag) {
-		if (flag) {
+	public void SetNightMode (bool isNightMode) {
+		if (isNightMode) {
 			m_BG1.color = new Color32(70, 77, 94, 255);
 			m_BG2.color = new Color32(54, 51, 61, 255);
 
@@ -539,7 +539,7 @@ public class Button_Manager : MonoBehaviour, IInit {
 
 		for (int i = 0; i < mapSizeX; i++) {
 			for (int j = 0; j < mapSizeY; j++) {
-				m_BGPanel_Manager.m_BG_List[i, j].SetNightModeColor(flag);
+				m_BGPanel_Manager.m_BG_List[i, j].SetNightModeColor(isNightMode);
 			}
 		}
 	}
@@ -818,7 +818,7 @@ public class Button_Manager : MonoBehaviour, IInit {
 
                 // Raises the target by 0.15 on a 4-row board, and by less on taller boards.
                 // Example: 8 rows gives 0.15 * 0.5 = 0.075.
-                another_point = new Vector3(another_point.x, another_point.y + 0.15f * Mathf.Clamp01(4.0f / (float)mapSizeY));
+                another_point = new Vector3(another_point.x, another_point.y + 0.15f * Mathf.Clamp01(4.0f / mapSizeY));
 
                 m_BlockCreateManager.m_Panel_Array[x, y].SwitchPosition(target_point, another_point);
                 panel_list.RemoveAt(0);
@@ -937,28 +937,28 @@ public class Button_Manager : MonoBehaviour, IInit {
     /// each axis. Example: 5 puffs allow at most 2 to move left and 2 to move down.
     /// </summary>
     private void CreateSmokeEffect(Transform trm) {
-        int rand = UnityEngine.Random.Range(3, 7);
+        int puffCount = UnityEngine.Random.Range(3, 7);
         int xcount = 0;
         int ycount = 0;
-        for (int i = 0; i < rand; i++) {
+        for (int i = 0; i < puffCount; i++) {
             float x;
             float y;
-            int rand2 = UnityEngine.Random.Range(0, 2);
-            int rand3 = UnityEngine.Random.Range(0, 2);
-            if (rand2 == 0 && xcount < (int)(rand * 0.5f)) {
+            int randX = UnityEngine.Random.Range(0, 2);
+            int randY = UnityEngine.Random.Range(0, 2);
+            if (randX == 0 && xcount < (int)(puffCount * 0.5f)) {
                 x = UnityEngine.Random.Range(-1.0f, -0.3f);
                 xcount++;
             } else {
                 x = UnityEngine.Random.Range(0.3f, 1.0f);
             }
-            if (rand3 == 0 && ycount < (int)(rand * 0.5f)) {
+            if (randY == 0 && ycount < (int)(puffCount * 0.5f)) {
                 y = UnityEngine.Random.Range(-1.0f, -0.3f);
                 ycount++;
             } else {
                 y = UnityEngine.Random.Range(0.3f, 1.0f);
             }
 
-            GameObject newObj = (GameObject)Instantiate(m_SmokeEffect, trm.position, Quaternion.identity);
+            GameObject newObj = Instantiate(m_SmokeEffect, trm.position, Quaternion.identity);
 
             SmokeEffect_Script smokeScript = newObj.GetComponent<SmokeEffect_Script>();
             smokeScript.SetDirection(x, y);
@@ -969,7 +969,7 @@ public class Button_Manager : MonoBehaviour, IInit {
     /// Stage mode adds the elapsed time to the stage's total play time and saves it before showing
     /// the failed screen. Classic mode goes to the result screen.
     /// </summary>
-    public void GameOver_GiveUp2(GameObject obj) {
+    public void GameOver_GiveUp2(GameObject window) {
         if (Data_Manager.Instance.state != MENU_STATE.CONTINUE) {
             return;
         }
@@ -992,7 +992,7 @@ public class Button_Manager : MonoBehaviour, IInit {
         Data_Manager.Instance.OpenResult();
     }
 
-    public void GameOver_GiveUp (GameObject obj, GameObject obj2) {
+    public void GameOver_GiveUp (GameObject window, GameObject background) {
         if (Data_Manager.Instance.state != MENU_STATE.CONTINUE) {
             return;
         }
@@ -1002,8 +1002,8 @@ public class Button_Manager : MonoBehaviour, IInit {
             return;
         }
 
-        obj.SetActive(false);
-        obj2.SetActive(false);
+        window.SetActive(false);
+        background.SetActive(false);
 
         Data_Manager.Instance.GameOverScoreAnim();
 
@@ -1020,9 +1020,9 @@ public class Button_Manager : MonoBehaviour, IInit {
     private GameObject gameoverWindow;
     private GameObject gameoverBG;
     [Obsolete("Use GameOver_Continue2()")]
-    public void GameOver_Continue (GameObject obj, GameObject obj2) {
-        gameoverWindow = obj;
-        gameoverBG = obj2;
+    public void GameOver_Continue (GameObject window, GameObject background) {
+        gameoverWindow = window;
+        gameoverBG = background;
 
         if (Data_Manager.Instance.state != MENU_STATE.CONTINUE) {
             return;
@@ -1063,8 +1063,8 @@ public class Button_Manager : MonoBehaviour, IInit {
 
 
 
-            obj.SetActive(false);
-            obj2.SetActive(false);
+            window.SetActive(false);
+            background.SetActive(false);
             Data_Manager.Instance.isGameOver = false;
             Data_Manager.Instance.m_Continue_Count++;
 
@@ -1180,8 +1180,8 @@ public class Button_Manager : MonoBehaviour, IInit {
             }
         }
 
-        obj.SetActive(false);
-        obj2.SetActive(false);
+        window.SetActive(false);
+        background.SetActive(false);
         Data_Manager.Instance.isGameOver = false;
         Data_Manager.Instance.m_Continue_Count++;
 
@@ -1192,8 +1192,8 @@ public class Button_Manager : MonoBehaviour, IInit {
     /// Same pricing as GameOver_Continue: odd tries watch a video, even tries pay GOLD_CONTINUE.
     /// Both paths end in ContinueSuccess.
     /// </summary>
-    public void GameOver_Continue2 (GameObject obj) {
-        gameoverWindow = obj;
+    public void GameOver_Continue2 (GameObject window) {
+        gameoverWindow = window;
 
         if (Data_Manager.Instance.state != MENU_STATE.CONTINUE) {
             return;
