@@ -516,48 +516,48 @@ public class Data_Manager : MonoBehaviour, IInit
         }
     }
 
-    public void BeatSoundAdd(int num)
+    public void BeatSoundAdd(int blockNum)
     {
-        Cell_Count[returnArrayNum(num)]++;
+        Cell_Count[returnArrayNum(blockNum)]++;
     }
 
-    public void BeatSoundRemove(int num)
+    public void BeatSoundRemove(int blockNum)
     {
-        Cell_Count[returnArrayNum(num)]--;
-        if (Cell_Count[returnArrayNum(num)] < 0)
-            Cell_Count[returnArrayNum(num)] = 0;
+        Cell_Count[returnArrayNum(blockNum)]--;
+        if (Cell_Count[returnArrayNum(blockNum)] < 0)
+            Cell_Count[returnArrayNum(blockNum)] = 0;
     }
 
-    int returnArrayNum(int num)
+    int returnArrayNum(int blockNum)
     {
-        int i = 0;
+        int index = 0;
 
-        if (num == 2)
-            i = 0;
-        else if (num == 4)
-            i = 1;
-        else if (num == 8)
-            i = 2;
-        else if (num == 16)
-            i = 3;
-        else if (num == 32)
-            i = 4;
-        else if (num == 64)
-            i = 5;
-        else if (num == 128)
-            i = 6;
-        else if (num == 256)
-            i = 7;
-        else if (num == 512)
-            i = 8;
-        else if (num == 1024)
-            i = 9;
-        else if (num == 2048)
-            i = 10;
-        else if (num == 4096)
-            i = 11;
+        if (blockNum == 2)
+            index = 0;
+        else if (blockNum == 4)
+            index = 1;
+        else if (blockNum == 8)
+            index = 2;
+        else if (blockNum == 16)
+            index = 3;
+        else if (blockNum == 32)
+            index = 4;
+        else if (blockNum == 64)
+            index = 5;
+        else if (blockNum == 128)
+            index = 6;
+        else if (blockNum == 256)
+            index = 7;
+        else if (blockNum == 512)
+            index = 8;
+        else if (blockNum == 1024)
+            index = 9;
+        else if (blockNum == 2048)
+            index = 10;
+        else if (blockNum == 4096)
+            index = 11;
 
-        return i;
+        return index;
     }
 
     public static Data_Manager Instance
@@ -679,7 +679,7 @@ public class Data_Manager : MonoBehaviour, IInit
 
         int count = 0;
         TextMeshProUGUI glowCoin =
-            m_CoinGlow.transform.Find("box_gold/txt_num").GetComponent<TextMeshProUGUI>() as TextMeshProUGUI;
+            m_CoinGlow.transform.Find("box_gold/txt_num").GetComponent<TextMeshProUGUI>();
         while (m_CoinGlow.activeSelf)
         {
             count++;
@@ -861,7 +861,7 @@ public class Data_Manager : MonoBehaviour, IInit
 
         yield return new WaitForSeconds(0.5f);
 
-        if ((int) state == (int) MENU_STATE.NONE)
+        if (state == MENU_STATE.NONE)
         {
             state = MENU_STATE.CONTINUE;
         }
@@ -874,9 +874,9 @@ public class Data_Manager : MonoBehaviour, IInit
             for (int i = 0, cnt = m_BlockCreate_Manager.m_Panel_List.Count; i < cnt; i++)
             {
                 if (m_BlockCreate_Manager.m_Panel_List[i].cellType == BlockType.Normal &&
-                    (int) m_BlockCreate_Manager.m_Panel_List[i].attrType1 == 0 &&
-                    (int) m_BlockCreate_Manager.m_Panel_List[i].attrType2 == 0 &&
-                    (int) m_BlockCreate_Manager.m_Panel_List[i].attrType3 == 0)
+                    m_BlockCreate_Manager.m_Panel_List[i].attrType1 == CellType1.None &&
+                    m_BlockCreate_Manager.m_Panel_List[i].attrType2 == CellType2.None &&
+                    m_BlockCreate_Manager.m_Panel_List[i].attrType3 == CellType3.None)
                 {
                     normalBlockCount++;
                 }
@@ -1416,11 +1416,11 @@ public class Data_Manager : MonoBehaviour, IInit
         popup_state = POPUP_ANIM_STATE.NONE;
     }
 
-    int returnBlockNum(int num)
+    int returnBlockNum(int index)
     {
         int temp = 0;
 
-        switch (num)
+        switch (index)
         {
             case 0:
                 temp = 2;
@@ -1608,7 +1608,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(1.9f, 13.3f, 0F);
         temp.BodyPos = new Vector3(0F, -37f, 0F);
         temp.NumPos = new Vector3(0f, -66.9f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorBlack;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1617,7 +1617,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(5.4f, -12.4f, 0F);
         temp.BodyPos = new Vector3(0F, -37f, 0F);
         temp.NumPos = new Vector3(0f, -66.9f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorBlack;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1626,7 +1626,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(-0.014f, -24.5f, 0f);
         temp.BodyPos = new Vector3(0F, -37f, 0F);
         temp.NumPos = new Vector3(0f, -71.4f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorBlack;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1635,7 +1635,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(0F, 0f, 0F);
         temp.BodyPos = new Vector3(0F, -44.5f, 0F);
         temp.NumPos = new Vector3(0f, -66.9f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorWhite;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1644,7 +1644,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(-3.2f, -6.2f, 0F);
         temp.BodyPos = new Vector3(0F, -34.1f, 0F);
         temp.NumPos = new Vector3(-1.5f, -70.2f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorBlack;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1653,7 +1653,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(-1.8f, -13.5f, 0F);
         temp.BodyPos = new Vector3(0F, -44.7f, 0F);
         temp.NumPos = new Vector3(-1.5f, -70.2f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorBlack;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1662,7 +1662,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(-0.3f, -21.5f, 0F);
         temp.BodyPos = new Vector3(0F, -34.4f, 0F);
         temp.NumPos = new Vector3(-1.5f, -70.2f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorBlack;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1671,7 +1671,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(-0.6f, -26.8f, 0F);
         temp.BodyPos = new Vector3(0F, -40.6f, 0F);
         temp.NumPos = new Vector3(-1.5f, -70.2f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorBlack;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1680,7 +1680,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(0F, -18.6f, 0F);
         temp.BodyPos = new Vector3(0F, -42.4f, 0F);
         temp.NumPos = new Vector3(-1.5f, -70.2f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorBlack;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1689,7 +1689,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(0.9f, -5f, 0F);
         temp.BodyPos = new Vector3(0F, -45.9f, 0F);
         temp.NumPos = new Vector3(-1.5f, -70.2f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorWhite;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1698,7 +1698,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(-1.8f, -19.1f, 0F);
         temp.BodyPos = new Vector3(0F, -43.3f, 0F);
         temp.NumPos = new Vector3(-1.5f, -70.2f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorWhite;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1707,7 +1707,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(0F, 0f, 0F);
         temp.BodyPos = new Vector3(0F, -49.4f, 0F);
         temp.NumPos = new Vector3(-1.5f, -70.2f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorBlack;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1716,7 +1716,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.MouthPos = new Vector3(1.9f, 13.3f, 0F);
         temp.BodyPos = new Vector3(6.74f, -50.7f, 0F);
         temp.NumPos = new Vector3(0f, -66.9f, 0F);
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         temp.color = colorBlack;
         m_NGUI_Emotion_Corrention_List.Add(temp);
 
@@ -1726,7 +1726,7 @@ public class Data_Manager : MonoBehaviour, IInit
         temp.BodyPos = new Vector3(0F, -53f, 0F);
         temp.NumPos = new Vector3(0f, -66.9f, 0F);
         temp.color = colorBlack;
-        temp.NumSize = new Vector3((float) 1f, (float) 1f, (float) 1f);
+        temp.NumSize = new Vector3(1f, 1f, 1f);
         m_NGUI_Emotion_Corrention_List.Add(temp);
     }
 
@@ -2016,9 +2016,7 @@ public class Data_Manager : MonoBehaviour, IInit
             tempFile = Resources.Load("stage/Normal_B/" + (MainSceneScript.stageNum + 1)) as TextAsset;
         }
 
-        string tempstring = tempFile.text;
-
-        m_StageData = JsonUtility.FromJson<StageData>(tempstring);
+        m_StageData = JsonUtility.FromJson<StageData>(tempFile.text);
         m_StageData.mapSizeX = 4;
         m_StageData.mapSizeY = 4;
 
@@ -2119,7 +2117,7 @@ public class Data_Manager : MonoBehaviour, IInit
         {
             // Day2 - Current
             int reminingSecondDay2 =
-                ((24 + 10) * (60 * 60)) - ((int) ((currentHour * 60.0f * 60.0f) + (int) (currentMinute * 60)));
+                ((24 + 10) * (60 * 60)) - ((int) ((currentHour * 60.0f * 60.0f) + currentMinute * 60));
 
             // Day3 - Day2
             int reminingSecondDay3 = reminingSecondDay2 + (24 * (60 * 60));
@@ -2150,7 +2148,7 @@ public class Data_Manager : MonoBehaviour, IInit
         {
             // Day1 - Current
             int reminingSecondDay1 =
-                10 * (60 * 60) - ((int) ((currentHour * 60.0f * 60.0f) + (int) (currentMinute * 60)));
+                10 * (60 * 60) - ((int) ((currentHour * 60.0f * 60.0f) + currentMinute * 60));
 
             // Day2 - Day1
             int reminingSecondDay2 = reminingSecondDay1 + (24 * (60 * 60));
@@ -2193,9 +2191,9 @@ public class Data_Manager : MonoBehaviour, IInit
         }
     }
 
-    public void SetNotification(bool flag)
+    public void SetNotification(bool isOn)
     {
-        if (flag == true)
+        if (isOn == true)
             PlayerPrefs.SetInt("isNotification", 1);
         else
             PlayerPrefs.SetInt("isNotification", 0);
