@@ -134,21 +134,21 @@ public class BGPanel_Script : MonoBehaviour, IPointerClickHandler
     
     public void OnPointerClick(PointerEventData eventData)
     {
-        Panel_Script _tmpPanel;
+        Panel_Script panel;
         Data_Manager dataManager = Data_Manager.Instance;
 
-        _tmpPanel = Data_Manager.Instance.m_BlockCreate_Manager.m_Panel_Array[x, y];
+        panel = Data_Manager.Instance.m_BlockCreate_Manager.m_Panel_Array[x, y];
 
         // An empty cell sends the hammer to the tile itself; otherwise the block standing on it is
         // hammered.
-        if (_tmpPanel == null)
+        if (panel == null)
         {
             dataManager.m_Button_Manager.do_item_hammerBlock(this);
             return;
         }
         else
         {
-            dataManager.m_Button_Manager.do_item_hammer(_tmpPanel);
+            dataManager.m_Button_Manager.do_item_hammer(panel);
         }
     }
 }

@@ -72,7 +72,7 @@ public class Cell_Anim_Script : MonoBehaviour
 
         // Only SET_B has its own controllers and clip names; every other sound set uses the SET_A
         // ones.
-        if ((int)soundSet == 0)
+        if (soundSet == SOUND_SET.SET_A)
         {
             m_FaceAnimator.runtimeAnimatorController = Face_SET_A;
             m_EyeAnimator.runtimeAnimatorController = Eye_SET_A;

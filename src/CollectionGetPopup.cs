@@ -52,19 +52,19 @@ public class CollectionGetPopup : MonoBehaviour
     /// <summary>
     /// Must be called before activation, because OnEnable reads mcDataSet and currentKey.
     /// </summary>
-    public void SetItem(MusicCollectionData dataSet)
+    public void SetItem(MusicCollectionData collectionData)
     {
         // If no set matches, mcDataSet keeps its previous value.
         foreach (var item in Data_Manager.Instance.gamedata.musicCollectionDataSet)
         {
-            if (item.set == dataSet.collectionSet)
+            if (item.set == collectionData.collectionSet)
             {
                 mcDataSet = item;
                 break;
             }
         }
 
-        currentKey = dataSet.key;
+        currentKey = collectionData.key;
         txtDescription.text = LeanLocalization.GetTranslation(mcDataSet.missionData[0].languageKey).Text;
         // Active first: an inactive animator drops its triggers.
         gameObject.SetActive(true);

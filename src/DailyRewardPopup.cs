@@ -27,9 +27,9 @@ public class DailyRewardPopup : MonoBehaviour
 
     private void OnEnable()
     {
-        var baseFee = Data_Manager.Instance.gameSettingDict["GOLD_DAILY"];
+        var dailyGold = Data_Manager.Instance.gameSettingDict["GOLD_DAILY"];
         // The reward grows linearly: day n pays n times GOLD_DAILY, for example 10, 20, ... 70.
-        getCoinNumArray = new int[7] { baseFee, baseFee*2, baseFee*3, baseFee * 4, baseFee * 5, baseFee * 6, baseFee * 7 };
+        getCoinNumArray = new int[7] { dailyGold, dailyGold*2, dailyGold*3, dailyGold * 4, dailyGold * 5, dailyGold * 6, dailyGold * 7 };
 
         Data_Manager.Instance.state = MENU_STATE.DAILY_REWARD;
         for (int i = 0; i < 7; i++)

@@ -32,10 +32,10 @@ public class FrontScene : MonoBehaviour
         yield return null;
         yield return null;
 
-        UILoader.Open(delegate (int r)
+        UILoader.Open(delegate (int result)
         {
             // Only a result of 0 loads the main scene; any other result leaves this scene loaded.
-            if (r == 0)
+            if (result == 0)
                 SceneManager.LoadScene("New_UI");
         }, true);
     }

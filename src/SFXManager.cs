@@ -35,42 +35,42 @@ public class SFXManager : MonoBehaviour
 
     private void Update()
 	{
-        List<AudioSource> list = new List<AudioSource>();
-        list.AddRange(base.GetComponentsInChildren<AudioSource>());
-		List<SFXPlayData> list2 = new List<SFXPlayData>();
+        List<AudioSource> sources = new List<AudioSource>();
+        sources.AddRange(base.GetComponentsInChildren<AudioSource>());
+		List<SFXPlayData> requests = new List<SFXPlayData>();
         // Requests are copied and the queue cleared first, so anything queued while this frame's
         // sources start waits for the next frame.
-        list2.AddRange(this.sfxToPlayThisFrame);
+        requests.AddRange(this.sfxToPlayThisFrame);
 		this.sfxToPlayThisFrame.Clear();
-		while (list.Count > 0)
+		while (sources.Count > 0)
 		{
-            AudioSource audioSource2 = list[0];
-            list.RemoveAt(0);
-            if (audioSource2.isPlaying)
+            AudioSource source = sources[0];
+            sources.RemoveAt(0);
+            if (source.isPlaying)
 			{
 				// Each clip name must exactly match an SFX member name, or Enum.Parse throws.
 				// A non-duplicating request for an effect still playing is dropped.
-				list2.RemoveAll((sfxPlayData) => sfxPlayData.sfx == (SFX)Enum.Parse(typeof(SFX), audioSource2.clip.name) && sfxPlayData.cannotDuplicate);
+				requests.RemoveAll((sfxPlayData) => sfxPlayData.sfx == (SFX)Enum.Parse(typeof(SFX), source.clip.name) && sfxPlayData.cannotDuplicate);
 			} else
             {
-                UnityEngine.Object.Destroy(audioSource2);
+                UnityEngine.Object.Destroy(source);
             }
 		}
-		foreach (SFXPlayData sfxPlayData2 in list2)
+		foreach (SFXPlayData request in requests)
 		{
-			AudioSource audioSource3 = base.gameObject.AddComponent<AudioSource>();
+			AudioSource newSource = base.gameObject.AddComponent<AudioSource>();
 			// SFXClip components must be in the same order as the SFX enum, one per value.
-			SFXClip component = base.GetComponents<SFXClip>()[(int)sfxPlayData2.sfx];
-			audioSource3.clip = component.SFXClipFile;
+			SFXClip sfxClip = base.GetComponents<SFXClip>()[(int)request.sfx];
+			newSource.clip = sfxClip.SFXClipFile;
             // The mixer needs a group at "Master/SFX"; with no match, index 0 throws.
-            audioSource3.outputAudioMixerGroup = mixer.FindMatchingGroups("Master/SFX")[0];
-            audioSource3.Play();
+            newSource.outputAudioMixerGroup = mixer.FindMatchingGroups("Master/SFX")[0];
+            newSource.Play();
 		}
 	}
 
 	public void QueueSFX(SFX sfx, bool cannotDuplicate)
 	{
-		this.sfxToPlayThisFrame.Add(item: new SFXPlayData
+		this.sfxToPlayThisFrame.Add(new SFXPlayData
 		{
 			cannotDuplicate = cannotDuplicate,
 			sfx = sfx

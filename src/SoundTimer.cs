@@ -38,7 +38,6 @@ public class SoundTimer : MonoBehaviour
 
     IEnumerator TimerOn()
     {
-        int count = 0;
         while (true)
         {
             // Fill is the playback position over the track length, wrapping to 0 once it reaches

@@ -23,10 +23,10 @@ public class StatsPopup : MonoBehaviour
         }
     }
 
-    void CellOnOff(int num, bool flag)
+    void CellOnOff(int index, bool isOn)
     {
-        CellObjects[num].SetActive(flag);
-        CellCountObjects[num].SetActive(flag);
+        CellObjects[index].SetActive(isOn);
+        CellCountObjects[index].SetActive(isOn);
     }
 
     private void OnEnable()
@@ -46,9 +46,9 @@ public class StatsPopup : MonoBehaviour
                 CellOnOff(i, true);
                 // Collected count over the table value as a percentage, capped at 100 and
                 // truncated. For example, 3 of 8 shows 37%.
-                float emph = ((float)Data_Manager.Instance.m_GetNumCell[i] / (float)Data_Manager.Instance.gamedata.hiddenCellTable[i]) * 100f;
-                emph = Mathf.Min(emph, 100f);
-                CellCountTexts[i].text = ((int)emph) + "%";
+                float percent = ((float)Data_Manager.Instance.m_GetNumCell[i] / (float)Data_Manager.Instance.gamedata.hiddenCellTable[i]) * 100f;
+                percent = Mathf.Min(percent, 100f);
+                CellCountTexts[i].text = ((int)percent) + "%";
             }
         }
     }
