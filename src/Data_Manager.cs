@@ -272,7 +272,7 @@ public class Data_Manager : MonoBehaviour, IInit
         Application.targetFrameRate = 60;
 
         Initialize();
-        LoadXml();
+        CheckSuperCells();
 
         int isFirst = PlayerPrefs.GetInt("isFirstPlay", 1);
         if (isFirst == 1)
@@ -1325,7 +1325,7 @@ public class Data_Manager : MonoBehaviour, IInit
         int check = PlayerPrefs.GetInt("ExistFirstGetCell", 0);
     }
 
-    void LoadXml()
+    void CheckSuperCells()
     {
         isSuperCell = new bool[12];
 

@@ -65,7 +65,7 @@ public class Mission_Manager : MonoBehaviour
 
     void CreateNewDailyMission() // 매일 새로운미션 선택 (셋트 선택)
     {
-        LoadXml();
+        LoadMissionList();
 
         int setIndex = 0;
         m_CurrentMission.Clear();
@@ -94,7 +94,7 @@ public class Mission_Manager : MonoBehaviour
 
     void SelectDailyMission()
     {
-        LoadXml();
+        LoadMissionList();
 
         int setIndex = 0;
         m_CurrentMission.Clear();
@@ -136,7 +136,7 @@ public class Mission_Manager : MonoBehaviour
         }
     }
 
-    void LoadXml()
+    void LoadMissionList()
     {
         // The list is copied, but the MissionDataSet objects in it are shared with the game data,
         // so changes made through them show there too.

@@ -62,10 +62,10 @@ public class StatsPopup : MonoBehaviour
     /// <summary>
     /// Index n maps to 2^(n+1), from 2 up to 4096. Indices outside 0..11 return 0.
     /// </summary>
-    private int returnBlockNum(int num)
+    private int returnBlockNum(int index)
     {
         int Block_Num = 0;
-        switch (num)
+        switch (index)
         {
             case 0:
                 Block_Num = 2;
